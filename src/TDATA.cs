@@ -14,6 +14,12 @@ namespace WELNOLIO
 
   class TData : Collection<TVariable>
   {
+    /* group rows are label rows without a device address */
+    public static class gData
+    {
+      public const int GROUP = (int)TVariable.par_type.COMMENT;
+    }
+
     // DataType
     // 0: Motor       $m_40_xxx
     // 1: AEV         $v_40_xxx

@@ -8,7 +8,12 @@ namespace WELNOLIO
   /// </summary>
   internal class TVariable
   {
-   public enum par_type { UINT, INT, FLOAT, COMMENT, HEX, UNSIGNED_FLOAT};
+   public enum par_type { UINT, INT, FLOAT, COMMENT, HEX, UNSIGNED_FLOAT,
+                          FIXED, INTEGER, BOOLEAN,
+                          PREPARE_SERIAL_NUMBER, BITMASK, INT_NOT_FLOAT, ADC, UNREGULATED_DAC, TIMER_JUMP,
+                          WSN_RD, DELAY, U_REGULATOR, I_REGULATOR, CALIB_FAN, END};
+   /* AUXSIGNAL is the END step, which ends a test run */
+   public enum conf_type { AUXSIGNAL = par_type.END, CONF1_MUL5 };
    public double    number=0.0;             /* number of the variable */
    public Int32     address=0;              /* address of the variable */
    private string   name;                   /* name of the variable */
@@ -590,4 +595,12 @@ namespace WELNOLIO
          public delegate void ValueTooHighDelegate(double idx, double value);
          public delegate void ValueTooLowDelegate(double idx, double value);
      }
+
+  /// <summary>
+  /// Type numbers of the rows that carry no device value
+  /// </summary>
+  static class varTypes
+  {
+    public const int Lable = (int)TVariable.par_type.COMMENT;
   }
+}
