@@ -11,7 +11,6 @@ namespace WELNOLIO
 {
     public partial class Form1 : Form
     {
-        private int calibrationState = 0;
         private int CalibrationSteps = 0;
         private string AppName = AboutBox1.AssemblyTitle + " SAC";
         private string sPgmCmdLine = "CMD.EXE";
@@ -59,7 +58,6 @@ namespace WELNOLIO
         int samplerWait = 0;
         ulong PINCode = 0;
         int totalLogSize = 0;
-        private IContainer components = null;
 
         public Form1()
         {

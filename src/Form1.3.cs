@@ -6,7 +6,6 @@ using System.Windows.Forms;
 using System.Threading;
 using Microsoft.Win32;
 using ZedGraph;
-using LabJackUD;
 using System.Runtime.InteropServices;
 
 

@@ -1246,14 +1246,14 @@ namespace WELNOLIO
                 this.DataDiag[idx].ValueFixedPoint = 0;
                 cnt++;
             }
-            this.Comm.Requests.Add(this.baseParLogAddress);
+            this.Comm.Requests.Add(baseParLogAddress);
             this.Comm.Requests.Add(0xffff);
             cnt++;
-            this.Comm.Requests.Add(this.baseParLogAddressData);
+            this.Comm.Requests.Add(baseParLogAddressData);
             this.Comm.Requests.Add(0xffff);
             cnt++;
             // The last word of the parameter log area: base + totalLogSize - 2.
-            this.Comm.Requests.Add((this.totalLogSize + this.baseParLogAddressData) - 2);
+            this.Comm.Requests.Add((this.totalLogSize + baseParLogAddressData) - 2);
             this.Comm.Requests.Add(0xffff);
             cnt++;
             this.ShowPBar(Msg.S("Clear_error_log"), cnt);

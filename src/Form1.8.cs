@@ -8,47 +8,17 @@ namespace WELNOLIO
 {
     public partial class Form1 : Form
     {
-        const int VAR_SET_PARAMETER_CRC = 497;
-        const int VAR_ID_REQ = 493;
-        public static LanguageMsg Msg;
-        public static TPasswords pwd;
-		TLog CalibLog;
         /// <summary>
         /// name of the device we are connected to.
         /// </summary>
         string deviceName;
-        ProgressBarForm PBarTimer;
-        string sDefaultDirectory;
-        string sMirrorLogDirectory;
-        string sLogDefaultDirectory;
         /// <summary>
         /// The EEPROM word at this address holds the start address of the parameter log. 0xffff
         /// there means the log is empty.
         /// </summary>
         const int baseParLogAddress = 528;
         const int baseParLogAddressData = 530;
-        private TabControl TC;
-        private TabPage Parameters;
-        private Timer timer1;
-        private OpenFileDialog LoadDataDialog;
-        private BindingSource tParsDBS;
-        private DataGridView Pars;
-        private TabPage parLogPage;
-        private RichTextBox parLogRTB;
-        private DataGridViewTextBoxColumn Value;
-        private ToolStripMenuItem fn5;
-        private ToolStripMenuItem fn4;
-        private ToolStripMenuItem fn3;
-        private ToolStripMenuItem fn2;
-        private ToolStripMenuItem fn1;
-        private TThreadingDevice Comm;
         //************************** data ********************
-        private TData DataPars;           // in file TData.cs
-        private List<string> recentFiles;
-        private int Level;                // user level to set parameter
-        private string UserName;          // login user name
-        public int SerialNumber;
-        private int totalLogSize;
         //******************** end data ****************
         private System.ComponentModel.IContainer components = null;
 

@@ -7,6 +7,7 @@ using System.Threading;
 using System.Media;
 using System.Collections.Generic;
 using ZedGraph;
+using Label = System.Windows.Forms.Label;
 
 namespace WELNOLIO
 {// WELNOLIO
@@ -35,7 +36,6 @@ namespace WELNOLIO
         /// </summary>
         int calibrationState = 10;
         const int CALIBRATION_END_STATE = 10;
-        int CalibrationSteps;
 
         /// <summary>
         /// Writing 0 disables the bridge. Mode changes write 0 here first and re-enable with 1 only
@@ -71,18 +71,13 @@ namespace WELNOLIO
         List<string> oldPortNames = null;
 
         private TLog CalibLog;
-        private TThreadingDevice Comm; // Kommunikation
-        private TData DataCVars; // Variablen SAgT
-        private TData DataLJVars; // Variablen LabJack
 
         private List<Average.TAvg> CVarsAvg;
         private List<Average.TAvg> CVarsLJAvg;
         private TBLJ LJ;
         private Sequencer Seq;
         //------------------------------------------------------------
-        private string deviceName;
         //------------------------------------------------------------
-        string sTestConfig;
         private TBSACTB TBSACToolbar;	// toolbar
         private ProgressBarForm PBarTimer = new ProgressBarForm();
         //------------------------------------------------------------
@@ -91,7 +86,6 @@ namespace WELNOLIO
         string sAutoSaveFileName;
         string sExportFileName;
         //------------------------------------------------------------
-        double timeNow;
         ulong timeStart = 0;
         PointPairList list1;
         PointPairList list2;
@@ -104,8 +98,6 @@ namespace WELNOLIO
         string sLogDefaultDirectory;
         //------------------------------------------------------------
         DataGridView cDataGridView;
-        const int baseParLogAddress = 528;
-        const int baseParLogAddressData = 530;
 
         private OpenFileDialog LoadBlock;
         private StatusStrip statusStrip1;
@@ -132,7 +124,6 @@ namespace WELNOLIO
         private ToolStripMenuItem contentsToolStripMenuItem;
         private ToolStripSeparator toolStripMenuItem3;
         private ToolStripMenuItem aboutToolStripMenuItem;
-        private System.ComponentModel.IContainer components;
         private ToolStripMenuItem optionsToolStripMenuItem;
         private System.Windows.Forms.Timer timer1;
         private ToolStripSeparator toolStripMenuItem4;
@@ -341,9 +332,7 @@ namespace WELNOLIO
 
         //------------------------------------------------------------
         //------------------------------------------------------------
-        int requestState = 0;
         //------------------------------------------------------------
-        public static LanguageMsg Msg = new LanguageMsg();
         //------------------------------------------------------------
         //------------------------------------------------------------
         private void CalibrationPageInit()
