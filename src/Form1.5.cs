@@ -1160,7 +1160,7 @@ namespace WELNOLIO
         private string GetBaseName(string fname)
         {
             int dotPtr = this.LastIndexOfChar(fname, ".");
-            if (dotPtr < 0)
+            if (dotPtr < 0 || dotPtr < fname.LastIndexOfAny(new char[] { '\\', '/' }))
             {
                 return fname;
             }
