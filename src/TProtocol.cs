@@ -63,7 +63,7 @@ namespace WELNOLIO
 				}
 				try
 				{
-					Com.ReadExisting();
+					if (Com.BytesToRead > 0) Com.ReadExisting();
 				}
 				catch(Exception e)
 				{
@@ -238,7 +238,7 @@ namespace WELNOLIO
 				}
 				try
 				{
-					Com.ReadExisting();
+					if (Com.BytesToRead > 0) Com.ReadExisting();
 				}
 				catch(Exception e)
 				{
@@ -338,7 +338,7 @@ namespace WELNOLIO
 		{
 			try
 			{
-				Com.ReadExisting();
+				if (Com.BytesToRead > 0) Com.ReadExisting();
 			}
 			catch(Exception e)
 			{
@@ -358,7 +358,7 @@ namespace WELNOLIO
 
 			try
 			{
-				Com.ReadExisting();
+				if (Com.BytesToRead > 0) Com.ReadExisting();
 			}
 			catch(Exception e)
 			{
@@ -906,7 +906,7 @@ namespace WELNOLIO
 			System.Threading.Thread.Sleep(SLOW_TIMEOUT);
 			try
 			{
-				Com.ReadExisting();
+				if (Com.BytesToRead > 0) Com.ReadExisting();
 			}
 			catch(Exception e)
 			{
@@ -1046,7 +1046,7 @@ namespace WELNOLIO
 
 			try
 			{
-				Com.ReadExisting();
+				if (Com.BytesToRead > 0) Com.ReadExisting();
 			}
 			catch(Exception e)
 			{
