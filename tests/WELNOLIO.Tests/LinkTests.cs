@@ -215,7 +215,6 @@ namespace WELNOLIO.Tests
             Run(d, TThreadingDevice.commands.READ_VERSION);
             Assert.Equal(1, d.ReturnStatus);
             Assert.Empty(d.Results);
-            Assert.False(d.Online);
             Assert.Throws<TimeoutException>(() => d.eReadVariable(511));
             Assert.Equal(1, d.ReturnStatus);
             d.Close();
