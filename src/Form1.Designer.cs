@@ -317,11 +317,13 @@ namespace WELNOLIO
             // 
             this.openToolStripMenuItem.Name = "openToolStripMenuItem";
             this.openToolStripMenuItem.Text = "Load configuration...";
+            this.openToolStripMenuItem.Click += new System.EventHandler(this.openToolStripMenuItem_Click);
             // 
             // saveToolStripMenuItem
             // 
             this.saveToolStripMenuItem.Name = "saveToolStripMenuItem";
             this.saveToolStripMenuItem.Text = "Save configuration...";
+            this.saveToolStripMenuItem.Click += new System.EventHandler(this.saveToolStripMenuItem_Click);
             // 
             // toolStripSeparator1
             // 
@@ -577,6 +579,7 @@ namespace WELNOLIO
             // 
             this.aboutToolStripMenuItem.Name = "aboutToolStripMenuItem";
             this.aboutToolStripMenuItem.Text = "About...";
+            this.aboutToolStripMenuItem.Click += new System.EventHandler(this.aboutToolStripMenuItem_Click);
             // 
             // toolStrip1
             // 
@@ -602,6 +605,7 @@ namespace WELNOLIO
             this.LoadConfigButton.Image = global::WELNOLIO.Properties.Resources.loadConfig;
             this.LoadConfigButton.Name = "LoadConfigButton";
             this.LoadConfigButton.Text = "Load configuration";
+            this.LoadConfigButton.Click += new System.EventHandler(this.openToolStripMenuItem_Click);
             // 
             // SaveConfigButton
             // 
@@ -609,6 +613,7 @@ namespace WELNOLIO
             this.SaveConfigButton.Image = global::WELNOLIO.Properties.Resources.saveIcon1;
             this.SaveConfigButton.Name = "SaveConfigButton";
             this.SaveConfigButton.Text = "Save configuration";
+            this.SaveConfigButton.Click += new System.EventHandler(this.saveToolStripMenuItem_Click);
             // 
             // toolStripSeparator2
             // 
@@ -740,18 +745,20 @@ namespace WELNOLIO
             // tMVarsDBS
             // 
             this.tMVarsDBS.DataSource = typeof(WELNOLIO.TVariable);
+            this.tMVarsDBS.AllowNew = false;
             // 
             // tParsDBS
             // 
             this.tParsDBS.DataSource = typeof(WELNOLIO.TVariable);
+            this.tParsDBS.AllowNew = false;
             // 
             // tVarsDBS
             // 
             this.tVarsDBS.DataSource = typeof(WELNOLIO.TVariable);
+            this.tVarsDBS.AllowNew = false;
             // 
             // timer1
             // 
-            this.timer1.Enabled = true;
             this.timer1.Interval = 100;
             this.timer1.Tick += new EventHandler(this.timer1_Tick);
             // 
@@ -1324,6 +1331,7 @@ namespace WELNOLIO
             this.ExportSamples.Name = "ExportSamples";
             this.ExportSamples.Size = new Size(80, 23);
             this.ExportSamples.Text = "Export";
+            this.ExportSamples.Click += new System.EventHandler(this.ExportSamples_Click);
             // 
             // AutoSave
             // 
@@ -1934,6 +1942,7 @@ namespace WELNOLIO
             this.MainMenuStrip = this.menuStrip1;
             this.Name = "Form1";
             this.Text = "WELNOLIO";
+            this.Load += new System.EventHandler(this.Form1_Load);
             this.FormClosing += new FormClosingEventHandler(this.Form1_FormClosing);
             this.menuStrip1.ResumeLayout(false);
             this.menuStrip1.PerformLayout();
