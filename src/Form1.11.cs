@@ -9,7 +9,7 @@ namespace WELNOLIO
     {
         private void Form1_Load(object sender, EventArgs e)
         {
-            sDefaultDirectory = AppDomain.CurrentDomain.BaseDirectory;
+            sDefaultDirectory = AppDomain.CurrentDomain.BaseDirectory.TrimEnd(Path.DirectorySeparatorChar) + Path.DirectorySeparatorChar;
             sDefaultDocDir = Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments);
             UserName = Environment.UserName;
             Level = pwd.GetLevel(UserName);

@@ -24,15 +24,7 @@ namespace WELNOLIO.Tests
             string dir = AppDomain.CurrentDomain.BaseDirectory;
             while (!File.Exists(Path.Combine(dir, "stubs/controller/run.sh"))) dir = Path.GetDirectoryName(dir);
             Start("sh", "\"" + dir + "/stubs/controller/run.sh\" \"" + Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "controller-start.txt") + "\" " + Port, Port);
-            if (Environment.GetEnvironmentVariable("DISPLAY") == null)
-            {
-                // Xvfb for the rest of the test process, since WinForms keeps its connection; a
-                // shell ends it once this process is gone.
-                int pid = Process.GetCurrentProcess().Id, n = 100 + pid % 800;
-                Start("sh", "-c \"Xvfb :" + n + " -nolisten tcp & while kill -0 " + pid + " 2>/dev/null; do sleep 1; done; kill $!\"", "/tmp/.X11-unix/X" + n);
-                started.RemoveAt(started.Count - 1);
-                Environment.SetEnvironmentVariable("DISPLAY", ":" + n);
-            }
+            Display.Ensure();
         }
 
         void Start(string file, string args, string ready)
