@@ -1402,6 +1402,7 @@ namespace WELNOLIO
             // 
             // CValue
             // 
+            this.CValue.CellTemplate = new CalibTextBoxCell();
             this.CValue.HeaderText = "Value";
             this.CValue.Name = "CValue";
             this.CValue.ReadOnly = true;
@@ -1413,28 +1414,33 @@ namespace WELNOLIO
             // 
             // Average
             // 
+            this.Average.CellTemplate = new CalibTextBoxCell();
             this.Average.HeaderText = "Average";
             this.Average.Name = "Average";
             this.Average.ReadOnly = true;
             // 
             // StdDev
             // 
+            this.StdDev.CellTemplate = new CalibTextBoxCell();
             this.StdDev.HeaderText = "Std. error";
             this.StdDev.Name = "StdDev";
             this.StdDev.ReadOnly = true;
             // 
             // CScalingFactor
             // 
+            this.CScalingFactor.CellTemplate = new CalibTextBoxCell();
             this.CScalingFactor.HeaderText = "Scaling";
             this.CScalingFactor.Name = "CScalingFactor";
             // 
             // CCalibrate
             // 
+            this.CCalibrate.CellTemplate = new CalibButtonCell();
             this.CCalibrate.HeaderText = "Calibrate";
             this.CCalibrate.Name = "CCalibrate";
             // 
             // CCalibrate1
             // 
+            this.CCalibrate1.CellTemplate = new CalibButtonCell();
             this.CCalibrate1.HeaderText = "Calibrate 50%";
             this.CCalibrate1.Name = "CCalibrate1";
             // 
@@ -1500,6 +1506,7 @@ namespace WELNOLIO
             this.CTB2.Location = new Point(110, 72);
             this.CTB2.Name = "CTB2";
             this.CTB2.Size = new Size(130, 20);
+            this.CTB2.KeyPress += new KeyPressEventHandler(this.CTB1_KeyPress);
             // 
             // LNumSam
             // 

@@ -31,10 +31,10 @@ namespace WELNOLIO
         /// </summary>
         const int AVG_NUM = 10;
         /// <summary>
-        /// Starts equal to CALIBRATION_END_STATE (10), so offset compensation stays disabled until
-        /// this becomes 0.
+        /// 0 while no auto calibration runs: offset compensation and the auto calibration button
+        /// are enabled only then.
         /// </summary>
-        int calibrationState = 10;
+        int calibrationState = 0;
         const int CALIBRATION_END_STATE = 10;
 
         /// <summary>
