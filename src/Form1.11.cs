@@ -20,10 +20,12 @@ namespace WELNOLIO
             RecenFilesMakeMenu();
             CalibLog = new TLog(CRTB, sLogDefaultDirectory, sMirrorLogDirectory);
             LJ = new TBLJ();
+            try { LJ.Init(); } catch { }    // without a LabJack LJ.Error is set and setLocking hides the SAC toolbar
             Seq = new Sequencer(sLogDefaultDirectory, sMirrorLogDirectory);
             Seq.MainForm = this;
             Seq.CIndex = CCMode;
             Seq.StartChangedEvent += StartButtonMsg;
+            Seq.Init(DataLJVars, DataMVars, Comm, LJ, Msg, TesterLogRTB, UserName);
             Comm.Protocol.pPb = pbGraph;
             myPane = zg1.GraphPane;
             list1 = new PointPairList();

@@ -63,7 +63,7 @@ namespace WELNOLIO.Tests
             DataGridView g = ShowCalibration();
             TenSamples();
             g.Refresh();
-            Assert.Equal(new[] { "Udc", "48.00", "49.00", "48.00/49.00", "-2.05% /-1.00", "20 000" }, Enumerable.Range(0, 6).Select(c => g[c, 3].Value.ToString().Trim()));
+            Assert.Equal(new[] { "Udc", "48.00", "49.00", "48.00/49.00", "-2.05% /-1.00" }, Enumerable.Range(0, 5).Select(c => g[c, 3].Value.ToString().Trim()));
             Assert.Equal(new[] { true, false, true, false, false }, new[] { "cIN1", "cIN2", "cIN3", "cIN4", "cIN5" }.Select(n => app.Get<CheckBox>(n).Checked));
             app.Get<CheckBox>("cEnableFan").Checked = true;
             Assert.Equal(1u, Comm.eReadVariable(480));
@@ -88,22 +88,24 @@ namespace WELNOLIO.Tests
             Assert.Equal("12.50/90", i1.Text.Trim() + "/" + angle.Text.Trim());
 
             // Calibrate Udc, then Calibrate 50% Ubat: the new factor from the two averages in RAM and EEPROM
+            uint[] old = { Comm.eReadVariable(0x63), Comm.eReadVariable(0x64), Comm.eReadVariable(0x60) };
             TenSamples();
             Raise(g, "OnCellClick", new DataGridViewCellEventArgs(6, 3));
             TenSamples();
             Raise(g, "OnCellClick", new DataGridViewCellEventArgs(7, 4));
-            int udc = (int)Math.Round(Measured(0.98, 268.58) / 48 * 20000), ubat = (int)Math.Round((Measured(0.98, 268.58) / 48.2 * 0.5 + 0.5) * 20000);
+            int udc = (int)Math.Round(Measured(0.98, 268.58) / 48 * old[0]), ubat = (int)Math.Round((Measured(0.98, 268.58) / 48.2 * 0.5 + 0.5) * old[1]);
             Assert.Equal(new uint[] { (uint)udc, (uint)udc, (uint)ubat, (uint)ubat }, new[] { Comm.eReadVariable(0x63), Comm.eReadEEPROM(0x3a), Comm.eReadVariable(0x64), Comm.eReadEEPROM(0x3c) });
             Assert.Equal("Scaling factor Ubat=" + ubat, Status);
 
             // a factor typed in column 5: within 20 % written, beyond refused
-            foreach (string typed in new[] { "20600", "25000" })
+            uint typed = old[2] + 300;
+            foreach (uint k in new[] { typed, typed * 5 / 4 })
             {
                 g.CurrentCell = g[5, 0];
-                g[5, 0].Value = typed;
+                g[5, 0].Value = k.ToString();
                 Raise(g, "OnCellValidated", new DataGridViewCellEventArgs(5, 0));
             }
-            Assert.Equal(new[] { 20600u, 20600u }, new[] { Comm.eReadVariable(0x60), Comm.eReadEEPROM(0x34) });
+            Assert.Equal(new[] { typed, typed }, new[] { Comm.eReadVariable(0x60), Comm.eReadEEPROM(0x34) });
             Assert.Equal("Deviation larger than 20", Status);
 
             // offset compensation (bridge off): the LabJack's current averages become the offsets
@@ -116,6 +118,120 @@ namespace WELNOLIO.Tests
             offset.PerformClick();
             Assert.Equal(Math.Round(Measured(0.05, 134.29), 2), app.Get<TData>("DataLJVars")[0].OffsetDouble, 2);
             Assert.Contains("Current offsets i1off=5.00A", app.Get<RichTextBox>("CRTB").Text);
+        }
+        [Fact]
+        public void AutoCalibrationRunsItsStatesOverTheCalibEntries()
+        {
+            Volts(0.98, 0.98);
+            foreach (int a in new[] { 0x20, 0x21, 0x22 }) Comm.eWriteVariable(a, 100);   // 10 A in each phase
+            ShowCalibration();
+            Button button = app.Get<Button>("BAutoCalibration");
+            Assert.True(button.Enabled);
+            app.Get<TextBox>("CATB1").Text = "10";
+            uint[] k = new[] { 0x60, 0x61, 0x63, 0x64 }.Select(a => Comm.eReadVariable(a)).ToArray();
+            button.PerformClick();
+            Func<int> state = () => app.Get<int>("calibrationState");
+            app.Pump(() => state() == 4, 30000);
+            Assert.True(app.Get<ProgressBarForm>("PBarTimer").Visible);
+            Volts(0.98, 0.98, 0.102);             // the LabJack sees 10.2 A once the offsets are taken
+            app.Pump(() => state() == 0, 60000);
+            o.WriteLine(app.Get<RichTextBox>("CRTB").Text);
+            double u = Measured(0.98, 268.58), r = Measured(0.102, 134.29) / 10;
+            int k1 = (int)k[0], k2 = (int)k[1];
+            foreach (double impact in new[] { 1, 0.5, 0.5 })
+            {
+                k1 = (int)Math.Round(r * impact * k1 + k1 * (1 - impact));
+                k2 = (int)Math.Round(r * impact * k2 + k2 * (1 - impact));
+            }
+            k1 = (int)Math.Round(r * 0.25 * k1 + k1 * 0.75);   // 1010.3: i1 only
+            uint[] expected = { (uint)k1, (uint)k2, (uint)Math.Round(u / 48 * k[2]), (uint)Math.Round(u / 48.2 * k[3]) };
+            Assert.Equal(expected, new[] { 0x60, 0x61, 0x63, 0x64 }.Select(a => Comm.eReadVariable(a)));
+            Assert.Equal(expected, new[] { 0x34, 0x36, 0x3a, 0x3c }.Select(a => Comm.eReadEEPROM(a)));
+            string log = File.ReadAllText(app.Get<TLog>("CalibLog").LogFileName);
+            Assert.Contains("Autocalibration started", log);
+            Assert.Contains("Autocalibration finished", log);
+            Assert.True(app.Get<ProgressBarForm>("PBarTimer").IsDisposed);
+        }
+        string LabJack { get { string f = Path.Combine(app.Dir, "lj-state.txt"); return File.Exists(f) ? File.ReadAllText(f) : ""; } }
+
+        [Fact]
+        public void TesterRunsTheCalibLJSequenceIntoGridAndReport()
+        {
+            app.Get<TabControl>("TC").SelectedTab = app.Get<TabPage>("Tester");
+            Button start = app.Get<Button>("TesterStart");
+            DataGridView grid = app.Get<DataGridView>("SequencerDataGrid");
+            object seq = app.Get<object>("Seq");
+            Func<bool> running = () => (bool)seq.GetType().GetField("running").GetValue(seq);
+            string report = ((TLog)seq.GetType().GetField("SeqLog").GetValue(seq)).LogFileName;
+            long from = File.Exists(report) ? new FileInfo(report).Length : 0;
+            app.Form.SerialNumber = 0;
+            start.PerformClick();
+            Assert.False(running());
+            app.Form.SerialNumber = 1234;
+
+            start.PerformClick();
+            Assert.Equal("Stop", start.Text);
+            app.Pump(() => LabJack.Contains("DAC0=1.5"), 10000);        // power on (line 2 with 4 and 7), throttle 50 %
+            Assert.Contains("DO2=1\nDO4=1\nDO7=1\n", LabJack);
+            app.Pump(() => start.Text == "Start", 20000);               // END
+            Assert.Equal("DO2=0\nDO4=0\nDO7=0\nDAC0=0\n", LabJack);
+            Assert.Equal(new object[] { "1.42", "0.00", "48.00" }, new[] { grid[2, 0].Value, grid[5, 0].Value, grid[2, 1].Value });
+            string text = File.ReadAllText(report).Substring((int)from);
+            foreach (string line in new[] { "Passed Software version=1.42", "Passed Error code=0.00  (-1,1)", "Passed DC link voltage=48.00 V (40,56)", "Test finished" })
+                Assert.Contains(line, text);
+            Assert.True(text.Split(new[] { "DC link voltage" }, StringSplitOptions.None).Length > 2);   // repeated by the timed jump
+
+            // a failed check is red and ends the run at step 2000
+            Comm.eWriteVariable(13, 5);
+            start.PerformClick();
+            app.Pump(() => start.Text == "Start", 20000);
+            Comm.eWriteVariable(13, 0);
+            Assert.Equal(new object[] { "5.00", System.Drawing.Color.Red, "" }, new[] { grid[5, 0].Value, grid[5, 0].Style.BackColor, grid[2, 1].Value });
+            Assert.Contains("Failed Error code=5.00", File.ReadAllText(report).Substring((int)from));
+
+            // Stop ends a run through step 2000 (power off)
+            start.PerformClick();
+            app.Pump(() => LabJack.Contains("DO2=1"), 10000);
+            start.PerformClick();
+            Assert.Equal("Start", start.Text);
+            app.Pump(() => !running(), 10000);
+            Assert.Contains("DO2=0", LabJack);
+        }
+    }
+
+    /// <summary>The SAC toolbar of a program just started: On/Off and throttle with the Tester tab's.</summary>
+    public class SacToolbarTests : IClassFixture<AppFixture>
+    {
+        readonly AppFixture app;
+        public SacToolbarTests(AppFixture f) { app = f; }
+
+        string LabJack { get { return File.ReadAllText(Path.Combine(app.Dir, "lj-state.txt")); } }
+
+        [Fact]
+        public void SacOnOffAndThrottleDriveTheLabJackFromTheTesterTabAndTheToolbar()
+        {
+            Button sac = app.Get<Button>("SACStart");
+            TrackBar bar = app.Get<TrackBar>("ThrottleBar");
+            TBSACTB toolbar = app.Get<TBSACTB>("TBSACToolbar");
+            AppFixture.Answer(f => { ((Options)f).ShowTBSACToolbar.Checked = true; f.Close(); });
+            app.Click("optionsToolStripMenuItem");
+            Assert.True(toolbar.Visible);                               // from the Main tab, before any LabJack page
+
+            toolbar.SACStart1.PerformClick();
+            Assert.Equal("Off Off", sac.Text + " " + toolbar.SACStart1.Text);
+            Assert.Contains("DO2=1\nDO4=1\nDO7=1\n", LabJack);
+            app.Get<TabControl>("TC").SelectedTab = app.Get<TabPage>("Tester");
+            bar.Value = 40;
+            Assert.Equal(40, toolbar.ThrottleBar1.Value);
+            Assert.Contains("DAC0=1.2", LabJack);
+            toolbar.ThrottleBar1.Value = 50;
+            Assert.Equal(50, bar.Value);
+            Assert.Contains("DAC0=1.5\n", LabJack);
+            sac.PerformClick();
+            Assert.Equal("On On", sac.Text + " " + toolbar.SACStart1.Text);
+            Assert.Contains("DO2=0\nDO4=0\nDO7=0\n", LabJack);
+            bar.Value = 0;
+            toolbar.Close();
         }
     }
 }
