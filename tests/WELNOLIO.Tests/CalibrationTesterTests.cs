@@ -7,7 +7,6 @@ using System.Reflection;
 using System.Windows.Forms;
 using Average;
 using Xunit;
-using Xunit.Abstractions;
 
 namespace WELNOLIO.Tests
 {
@@ -18,12 +17,12 @@ namespace WELNOLIO.Tests
     public class CalibrationTesterTests : IClassFixture<AppFixture>
     {
         readonly AppFixture app;
-        readonly ITestOutputHelper o;
-        public CalibrationTesterTests(AppFixture f, ITestOutputHelper o) { app = f; this.o = o; }
+        public CalibrationTesterTests(AppFixture f) { app = f; }
 
         TThreadingDevice Comm { get { return app.Get<TThreadingDevice>("Comm"); } }
 
-        // AIN3 (Udcm) and AIN4 (Ubatm) at 50 V/V, AIN0..2 (currents) at 100 A/V
+        // AIN3 (Udcm) and AIN4 (Ubatm) at 50 V/V, AIN0..2 (currents) at 100 A/V; written on the
+        // program's own thread, which reads the file, so no read sees half of it
         void Volts(double udc, double ubat, double i = 0)
         {
             File.WriteAllText(app.Voltages, string.Format(CultureInfo.InvariantCulture, "0={2}\n1={2}\n2={2}\n3={0}\n4={1}\n", udc, ubat, i));
@@ -56,18 +55,20 @@ namespace WELNOLIO.Tests
 
         string Status { get { return app.Get<ToolStripStatusLabel>("StatusText").Text; } }
 
+        // the LabJack stand-in's outputs (LJ_STATE)
+        internal static string LabJackOf(AppFixture app)
+        {
+            string f = Path.Combine(app.Dir, "lj-state.txt");
+            return File.Exists(f) ? File.ReadAllText(f) : "";
+        }
+
+        string LabJack { get { return LabJackOf(app); } }
+
         [Fact]
         public void CalibrationMeasuresSwitchesModesSetsPointsAndCalibrates()
         {
             Volts(0.98, 0.98);
             DataGridView g = ShowCalibration();
-            TenSamples();
-            g.Refresh();
-            Assert.Equal(new[] { "Udc", "48.00", "49.00", "48.00/49.00", "-2.05% /-1.00" }, Enumerable.Range(0, 5).Select(c => g[c, 3].Value.ToString().Trim()));
-            Assert.Equal(new[] { true, false, true, false, false }, new[] { "cIN1", "cIN2", "cIN3", "cIN4", "cIN5" }.Select(n => app.Get<CheckBox>(n).Checked));
-            app.Get<CheckBox>("cEnableFan").Checked = true;
-            Assert.Equal(1u, Comm.eReadVariable(480));
-
             ComboBox mode = app.Get<ComboBox>("CCMode");
             string[] labels = { "id (A)/Angle (deg)", "id (A)/f (Hz)", "Ud (V)/Angle (deg)", "Ud (V)/f (Hz)", "id (A)/Angle (deg)", "U (V)/Pulses (num)" };
             for (int i = 6; i >= 0; i--)
@@ -87,9 +88,16 @@ namespace WELNOLIO.Tests
             Assert.Equal(new[] { 125u, 16384u }, new[] { Comm.eReadVariable(24), Comm.eReadVariable(26) });
             Assert.Equal("12.50/90", i1.Text.Trim() + "/" + angle.Text.Trim());
 
+            // ten samples of the controller and the LabJack, the inputs and the fan
+            TenSamples();
+            g.Refresh();
+            Assert.Equal(new[] { "Udc", "48.00", "49.00", "48.00/49.00", "-2.05% /-1.00" }, Enumerable.Range(0, 5).Select(c => g[c, 3].Value.ToString().Trim()));
+            Assert.Equal(new[] { true, false, true, false, false }, new[] { "cIN1", "cIN2", "cIN3", "cIN4", "cIN5" }.Select(n => app.Get<CheckBox>(n).Checked));
+            app.Get<CheckBox>("cEnableFan").Checked = true;
+            Assert.Equal(1u, Comm.eReadVariable(480));
+
             // Calibrate Udc, then Calibrate 50% Ubat: the new factor from the two averages in RAM and EEPROM
             uint[] old = { Comm.eReadVariable(0x63), Comm.eReadVariable(0x64), Comm.eReadVariable(0x60) };
-            TenSamples();
             Raise(g, "OnCellClick", new DataGridViewCellEventArgs(6, 3));
             TenSamples();
             Raise(g, "OnCellClick", new DataGridViewCellEventArgs(7, 4));
@@ -98,6 +106,8 @@ namespace WELNOLIO.Tests
             Assert.Equal("Scaling factor Ubat=" + ubat, Status);
 
             // a factor typed in column 5: within 20 % written, beyond refused
+            mode.SelectedIndex = 0;
+            Volts(0.98, 0.98, 0.05);
             uint typed = old[2] + 300;
             foreach (uint k in new[] { typed, typed * 5 / 4 })
             {
@@ -109,8 +119,6 @@ namespace WELNOLIO.Tests
             Assert.Equal("Deviation larger than 20", Status);
 
             // offset compensation (bridge off): the LabJack's current averages become the offsets
-            mode.SelectedIndex = 0;
-            Volts(0.98, 0.98, 0.05);
             TenSamples();
             g.Refresh();
             Button offset = app.Get<Button>("LJOffsetCompensation");
@@ -119,6 +127,7 @@ namespace WELNOLIO.Tests
             Assert.Equal(Math.Round(Measured(0.05, 134.29), 2), app.Get<TData>("DataLJVars")[0].OffsetDouble, 2);
             Assert.Contains("Current offsets i1off=5.00A", app.Get<RichTextBox>("CRTB").Text);
         }
+
         [Fact]
         public void AutoCalibrationRunsItsStatesOverTheCalibEntries()
         {
@@ -135,7 +144,6 @@ namespace WELNOLIO.Tests
             Assert.True(app.Get<ProgressBarForm>("PBarTimer").Visible);
             Volts(0.98, 0.98, 0.102);             // the LabJack sees 10.2 A once the offsets are taken
             app.Pump(() => state() == 0, 60000);
-            o.WriteLine(app.Get<RichTextBox>("CRTB").Text);
             double u = Measured(0.98, 268.58), r = Measured(0.102, 134.29) / 10;
             int k1 = (int)k[0], k2 = (int)k[1];
             foreach (double impact in new[] { 1, 0.5, 0.5 })
@@ -151,8 +159,15 @@ namespace WELNOLIO.Tests
             Assert.Contains("Autocalibration started", log);
             Assert.Contains("Autocalibration finished", log);
             Assert.True(app.Get<ProgressBarForm>("PBarTimer").IsDisposed);
+
+            // a deviation over 20 % is refused, and the error resumes the auto calibration at state 10
+            Volts(1.5, 0.98, 0.102);
+            app.Get<ComboBox>("CCMode").SelectedIndex = 1;
+            TenSamples();
+            Raise(app.Get<DataGridView>("CalibVars"), "OnCellClick", new DataGridViewCellEventArgs(6, 3));
+            Assert.Equal(expected[2] + " Deviation larger than 20 10", Comm.eReadVariable(0x63) + " " + Status + " " + state());
+            app.Pump(() => state() == 0, 30000);
         }
-        string LabJack { get { string f = Path.Combine(app.Dir, "lj-state.txt"); return File.Exists(f) ? File.ReadAllText(f) : ""; } }
 
         [Fact]
         public void TesterRunsTheCalibLJSequenceIntoGridAndReport()
@@ -205,7 +220,7 @@ namespace WELNOLIO.Tests
         readonly AppFixture app;
         public SacToolbarTests(AppFixture f) { app = f; }
 
-        string LabJack { get { return File.ReadAllText(Path.Combine(app.Dir, "lj-state.txt")); } }
+        string LabJack { get { return CalibrationTesterTests.LabJackOf(app); } }
 
         [Fact]
         public void SacOnOffAndThrottleDriveTheLabJackFromTheTesterTabAndTheToolbar()
