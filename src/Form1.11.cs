@@ -25,6 +25,7 @@ namespace WELNOLIO
             Seq.CIndex = CCMode;
             Seq.StartChangedEvent += StartButtonMsg;
             Comm.Protocol.pPb = pbGraph;
+            Comm.Protocol.tbTemp = TTemp;
             myPane = zg1.GraphPane;
             list1 = new PointPairList();
             list2 = new PointPairList();

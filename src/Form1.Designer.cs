@@ -1124,7 +1124,7 @@ namespace WELNOLIO
             this.VVars.SelectionMode = DataGridViewSelectionMode.FullRowSelect;
             this.VVars.CellBeginEdit += new DataGridViewCellCancelEventHandler(this.VVars_CellBeginEdit);
             this.VVars.CellDoubleClick += new DataGridViewCellEventHandler(this.VVars_CellDoubleClick);
-            this.VVars.CellValidated += new DataGridViewCellEventHandler(this.VVars_CellValidated_1);
+            this.VVars.CellEndEdit += new DataGridViewCellEventHandler(this.VVars_CellValidated_1);
             this.VVars.UserAddedRow += new DataGridViewRowEventHandler(this.Grid_UserAddedRow);
             this.VVars.UserDeletingRow += new DataGridViewRowCancelEventHandler(this.Grid_UserDeletingRow);
             this.VVars.KeyPress += new KeyPressEventHandler(this.VVars_KeyPress);

@@ -1,0 +1,103 @@
+using System;
+using System.IO;
+using System.Reflection;
+using System.Windows.Forms;
+using Xunit;
+using ZedGraph;
+
+namespace WELNOLIO.Tests
+{
+    /// <summary>The Variables, Diagnostics, parameter log and locking jobs on one running program.</summary>
+    public class VariablesDiagnosticsTests : IClassFixture<AppFixture>
+    {
+        readonly AppFixture app;
+        public VariablesDiagnosticsTests(AppFixture f) { app = f; }
+
+        internal TThreadingDevice Comm { get { return app.Get<TThreadingDevice>("Comm"); } }
+
+        internal static void Raise(object control, string onEvent, EventArgs e)
+        {
+            control.GetType().GetMethod(onEvent, BindingFlags.Instance | BindingFlags.NonPublic).Invoke(control, new object[] { e });
+        }
+
+        /// <summary>Types text into a cell and leaves it for the next row, as the user does.</summary>
+        internal static void Edit(DataGridView grid, int col, int row, string text)
+        {
+            grid.CurrentCell = grid[col, row];
+            grid.BeginEdit(true);
+            grid.EditingControl.Text = text;
+            grid.CurrentCell = grid[0, row == 0 ? 1 : 0];
+        }
+
+        TData Show(string page, string data)
+        {
+            app.Get<TabControl>("TC").SelectedTab = app.Get<TabPage>(page);
+            TData d = app.Get<TData>(data);
+            app.Pump(() => d.DataLoaded);
+            return d;
+        }
+
+        [Fact]
+        public void VariablesArePolledWrittenChartedAndSaved()
+        {
+            TData vars = Show("Variables", "DataVars");
+            DataGridView grid = app.Get<DataGridView>("VVars");
+            Comm.eWriteVariable(0x20, 123);
+            app.Pump(() => vars[0].Value.Trim() == "12.30");
+            Edit(grid, 2, 7, "5");                    // 3.08 OpMode
+            Assert.Equal(5u, Comm.eReadVariable(0x2a));
+
+            // trigger Stop: a double-click charts the variable and the one clicked before
+            string csv = Path.Combine(app.Dir, "auto.csv");
+            foreach (int row in new[] { 1, 2 })
+            {
+                grid.CurrentCell = grid[1, row];
+                Raise(grid, "OnCellDoubleClick", new DataGridViewCellEventArgs(1, row));
+            }
+            Assert.Equal("i3", app.Get<TextBox>("TBAddress1").Text);
+            Assert.Equal("i2", app.Get<TextBox>("TBAddress2").Text);
+            AppFixture.AnswerFile(csv);
+            app.Get<CheckBox>("AutoSave").Checked = true;
+            PointPairList list1 = app.Get<PointPairList>("list1"), list2 = app.Get<PointPairList>("list2");
+            app.Pump(() => list1.Count > 2 && list2.Count > 2, 20000);
+            app.Get<CheckBox>("AutoSave").Checked = false;
+            string[] lines = File.ReadAllLines(csv);
+            Assert.Equal("Time\ti1\ti2\ti3\tIsd_ref\tIsq\tUsd\twe\tOpMode", lines[0]);
+            Assert.EndsWith("\t12.30\t0.00\t0.00\t0.00\t0.00\t0.00\t0.00\t5", lines[2]);
+        }
+
+        [Fact]
+        public void TraceOfTwoAddressesComesFromTheSamplesAndIsExported()
+        {
+            Show("Variables", "DataVars");
+            Comm.eWriteVariable(0x20, 100);
+            Comm.eWriteVariable(0x21, 0xFFCE);        // -50
+            TextBox a2 = app.Get<TextBox>("TBAddress2");
+            app.Get<TextBox>("TBAddress1").Text = "20";
+            a2.Text = "zz";                           // not hex: the trace falls back to 0
+            app.Get<ComboBox>("CBMultiplier").Text = "2";
+            app.Get<TextBox>("zg1Ymax").Text = "200";
+            app.Get<CheckBox>("grafGrid").Checked = true;
+            app.Get<RadioButton>("RBTriggerNone").Checked = true;
+            app.Pump(() => a2.Text == "0");
+            a2.Text = "21";
+            PointPairList list1 = app.Get<PointPairList>("list1"), list2 = app.Get<PointPairList>("list2");
+            app.Pump(() => list2.Count > 90 && list2[0].Y == -50, 20000);
+            Assert.Equal(new[] { 0.0, 100, 4, 100 }, new[] { list1[0].X, list1[0].Y, list1[1].X, list1[1].Y });
+            GraphPane pane = app.Get<ZedGraphControl>("zg1").GraphPane;
+            Assert.Equal(new object[] { 398.0, 200.0, true }, new object[] { pane.XAxis.Scale.Max, pane.YAxis.Scale.Max, pane.XAxis.MajorGrid.IsVisible });
+
+            app.Get<CheckBox>("grafPause").Checked = true;
+            string file = Path.Combine(app.Dir, "export.csv");
+            AppFixture.AnswerFile(file);
+            app.Click("ExportSamples");
+            string[] lines = File.ReadAllLines(file);
+            Assert.Equal(new[] { "Time\t20\t21", "0\t100\t-50", "4\t100\t-50" }, new[] { lines[0], lines[1], lines[2] });
+            app.Click("ClearGraph");
+            app.Pump(1500);
+            Assert.Equal(0, list1.Count + list2.Count);   // paused: nothing new is charted
+            app.Get<RadioButton>("RBTriggerStop").Checked = true;
+            app.Get<CheckBox>("grafPause").Checked = false;
+        }
+    }
+}
