@@ -914,9 +914,11 @@ namespace WELNOLIO
                     i++;
                 }
                 ShowPBar(Msg.S("Writing_parameters"), i / 2);
+                Comm.Protocol.SystemParameterWriteEnable = true;    // the block starts at address 0
                 Comm.Command = TThreadingDevice.commands.WRITE_EEPROM;
 
                 WaitUntilFinished(this, PBarTimer);
+                Comm.Protocol.SystemParameterWriteEnable = false;
                 PBarTimer.Close();
 
                 if (Comm.ReturnStatus != 0)

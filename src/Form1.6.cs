@@ -341,8 +341,10 @@ namespace WELNOLIO
                 Comm.Requests.Add(0);
             }
             ShowPBar(Msg.S("Clear_entire_EEPROM"), (buffer.Size + 1) / 2);
+            Comm.Protocol.SystemParameterWriteEnable = true;    // the loop starts at address 0
             Comm.Command = TThreadingDevice.commands.WRITE_EEPROM;
             WaitUntilFinished(this, PBarTimer);
+            Comm.Protocol.SystemParameterWriteEnable = false;
             PBarTimer.Close();
 
             if (Comm.ReturnStatus != 0)

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Reflection;
 using System.Windows.Forms;
@@ -29,7 +30,39 @@ namespace WELNOLIO.Tests
             grid.CurrentCell = grid[0, row == 0 ? 1 : 0];
         }
 
-        TData Show(string page, string data)
+        /// <summary>Answers the next modal windows in turn, one action each.</summary>
+        internal static void Answers(params Action<Form>[] acts)
+        {
+            int n = 0;
+            Form last = null;
+            Timer t = new Timer { Interval = 50 };
+            t.Tick += (s, e) =>
+            {
+                foreach (Form f in Application.OpenForms)
+                    if (f.Modal && f.Visible && f != last)
+                    {
+                        last = f;
+                        if (++n == acts.Length) t.Dispose();
+                        acts[n - 1](f);
+                        return;
+                    }
+            };
+            t.Start();
+        }
+
+        internal static Action<Form> FileName(string name)
+        {
+            return f =>
+            {
+                object dialog = f.GetType().GetField("owner", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(f);
+                AppFixture.Field<ComboBox>(dialog, "fileNameComboBox").Text = name;
+                AppFixture.Field<Button>(dialog, "openSaveButton").PerformClick();
+            };
+        }
+
+        internal static readonly Action<Form> Close = f => f.Close(), Yes = f => f.DialogResult = DialogResult.Yes;
+
+        internal TData Show(string page, string data)
         {
             app.Get<TabControl>("TC").SelectedTab = app.Get<TabPage>(page);
             TData d = app.Get<TData>(data);
@@ -98,6 +131,71 @@ namespace WELNOLIO.Tests
             Assert.Equal(0, list1.Count + list2.Count);   // paused: nothing new is charted
             app.Get<RadioButton>("RBTriggerStop").Checked = true;
             app.Get<CheckBox>("grafPause").Checked = false;
+        }
+    }
+
+    /// <summary>The jobs that clear or rewrite the EEPROM, on a program of their own.</summary>
+    public class EepromTests : IClassFixture<AppFixture>
+    {
+        readonly AppFixture app;
+        readonly VariablesDiagnosticsTests ui;
+        public EepromTests(AppFixture f) { app = f; ui = new VariablesDiagnosticsTests(f); }
+
+        [Fact]
+        public void ErrorCountersAreClearedAndTheParameterLogWithThem()
+        {
+            ui.Show("DiagnosticsTab", "DataDiag");
+            VariablesDiagnosticsTests.Answers(VariablesDiagnosticsTests.Close);   // "Please restart the controller"
+            app.Click("clearErrorCountersToolStripMenuItem");
+            Assert.Equal(new uint[] { 0, 0, 0xffff }, new[] { ui.Comm.eReadEEPROM(0x104), ui.Comm.eReadEEPROM(0x110), ui.Comm.eReadEEPROM(528) });
+            Assert.Equal("0", app.Get<DataGridView>("DiagErrorCountersGrid")[1, 2].Value.ToString().Trim());
+            VariablesDiagnosticsTests.Answers(VariablesDiagnosticsTests.Close);
+            app.Click("readParLog");
+            Assert.Equal(Form1.Msg.S("Parameter_log_empty"), app.Get<ToolStripStatusLabel>("StatusText").Text);
+        }
+
+        [Fact]
+        public void BlockIsReadClearedWrittenBackAndImportedOffLine()
+        {
+            TThreadingDevice comm = ui.Comm;
+            ui.Show("DiagnosticsTab", "DataDiag");
+            string block = Path.Combine(app.Dir, "dev.b51_142"), import = Path.Combine(app.Dir, "import.b51_142");
+            VariablesDiagnosticsTests.Answers(VariablesDiagnosticsTests.FileName(block));
+            app.Click("readBlockToolStripMenuItem");
+            string[] lines = File.ReadAllLines(block);
+            Assert.Equal(new[] { "[type]:=10", "$1", "$224", "$4", "$210" }, new[] { lines[0], lines[3 + 0x20], lines[3 + 0x21], lines[3 + 510], lines[3 + 511] });
+
+            VariablesDiagnosticsTests.Answers(f => f.DialogResult = DialogResult.No);
+            app.Click("clearEntireEEPROMToolStripMenuItem");
+            Assert.Equal(1234u, comm.eReadEEPROM(510));
+            VariablesDiagnosticsTests.Answers(VariablesDiagnosticsTests.Yes);
+            app.Click("clearEntireEEPROMToolStripMenuItem");
+            Assert.Equal(new uint[] { 0, 0 }, new[] { comm.eReadEEPROM(0x20), comm.eReadEEPROM(510) });
+
+            VariablesDiagnosticsTests.Answers(VariablesDiagnosticsTests.FileName(block), f =>
+            {
+                f.Controls["TSerial"].Text = "1235";
+                ((Button)f.Controls["OKButton"]).PerformClick();
+            }, VariablesDiagnosticsTests.Close);
+            app.Click("writeBlockToolStripMenuItem");
+            Assert.Equal(new uint[] { 480, 1235 }, new[] { comm.eReadEEPROM(0x20), comm.eReadEEPROM(510) });
+
+            // Import, off line (a port where nothing answers): parameter 1.01 = 50.00 V, 153 starts
+            lines[3 + 0x21] = "$244";
+            lines[3 + 0x110] = "$0";
+            lines[3 + 0x111] = "$153";
+            File.WriteAllText(import, string.Join("\n", lines));
+            typeof(Form1).GetMethod("getCommPorts", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(app.Form, new object[] { new List<string> { "/dev/null/none", app.Port } });
+            ToolStripItemCollection ports = app.Get<ToolStripMenuItem>("settingsToolStripMenuItem").DropDownItems;
+            ports[0].PerformClick();
+            app.Pump(() => app.Get<ToolStripMenuItem>("ImportEntireBlockStripMenuItem").Enabled);
+            VariablesDiagnosticsTests.Answers(VariablesDiagnosticsTests.FileName(import));
+            app.Click("ImportEntireBlockStripMenuItem");
+            TData pars = app.Get<TData>("DataPars");
+            Assert.Equal("50.00", pars[0].Value.Trim());
+            Assert.Equal("153", app.Get<DataGridView>("DiagnosticsMainSet")[1, 2].Value);
+            ports[1].PerformClick();
+            app.Pump(() => comm.Online);
         }
     }
 }
