@@ -55,7 +55,8 @@ namespace WELNOLIO
 		public List<int> Results = new List<int>();
 		/// <summary>
 		/// 0 success, 1 the device did not answer (read timeout, port closed or gone), 2 any other
-		/// error; LastException holds the error.
+		/// error; LastException holds the last error (a later success keeps it: Form1 reports it after
+		/// LockingMessage, whose own reads succeed).
 		/// </summary>
 		public int ReturnStatus { get; private set; }
 		public Exception LastException { get; private set; }
@@ -205,7 +206,7 @@ namespace WELNOLIO
 
 		private void SetStatus(Exception e)
 		{
-			LastException = e;
+			if (e != null) LastException = e;
 			if (e == null) ReturnStatus = 0;
 			else if (e is TimeoutException || e is IOException || !protocol.Com.IsOpen) ReturnStatus = 1;
 			else ReturnStatus = 2;

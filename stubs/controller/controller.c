@@ -37,7 +37,8 @@
    482 are stored but not checked). The lock ID is the EEPROM word at 16 (PAR_SYS_USER_NO, written by
    SetLock); it is taken at start and whenever variable 497 (VAR_SET_PARAMETER_CRC) is written, as
    SetLock does after writing the word, so the two byte writes of a new lock word are judged by the
-   lock that was in force. */
+   lock that was in force. Reading variable 493 answers that lock ID, which the program shows as the
+   lock's owner (LockingMessage, the Unlock dialog). */
 #include <errno.h>
 #include <poll.h>
 #include <stdio.h>
@@ -205,7 +206,7 @@ int main(int argc, char **argv)
 			ee[(a + 1) % EE_SIZE] = w & 0xFF;
 			reply_word(18, ee_word(a));
 			break;
-		case 3: if (b[1] == 2) reply_word(19, var[a]); break;
+		case 3: if (b[1] == 2) reply_word(19, a == 493 ? lock_id : var[a]); break;
 		case 4:
 			if (b[1] != 4) break;
 			var[a] = w;

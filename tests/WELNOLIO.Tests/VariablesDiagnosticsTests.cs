@@ -132,6 +132,55 @@ namespace WELNOLIO.Tests
             app.Get<RadioButton>("RBTriggerStop").Checked = true;
             app.Get<CheckBox>("grafPause").Checked = false;
         }
+
+        [Fact]
+        public void DiagnosticsShowTheEepromAndWriteEditedCounts()
+        {
+            Show("DiagnosticsTab", "DataDiag");
+            DataGridView main = app.Get<DataGridView>("DiagnosticsMainSet"), log = app.Get<DataGridView>("DiagErrorLogGrid");
+            Assert.Equal(new[] { "1.42 Rev:215", "100:00:00", "2" }, new[] { main[1, 1].Value, main[1, 3].Value, app.Get<DataGridView>("DiagErrorCountersGrid")[1, 2].Value.ToString().Trim() });
+            Assert.Equal(new object[] { "Controller overtemperature", "90:00:20", "137", "85.0 V" }, new[] { log[0, 0].Value, log[2, 0].Value, log[3, 0].Value, log[4, 0].Value });
+            Edit(main, 1, 2, "70000");                // starts: low and high word
+            Assert.Equal(new uint[] { 0x1170, 1 }, new[] { Comm.eReadEEPROM(0x110), Comm.eReadEEPROM(0x112) });
+            Assert.Equal("70000", main[1, 2].Value);
+        }
+
+        [Fact]
+        public void ParameterLogIsReadAndDecoded()
+        {
+            Show("Parameters", "DataPars");
+            app.Click("readParLog");
+            Assert.Equal(app.Get<TabPage>("parLogPage"), app.Get<TabControl>("TC").SelectedTab);
+            string text = app.Get<RichTextBox>("parLogRTB").Text;
+            string user = Form1.Msg.S("User") + ":???? ";     // user 1 is not in the table
+            Assert.Equal(user + "24:45:28\nPar:1.06=4,000.00\nPar:1.09=100.00\n\n" + user + "23:18:06\nPar:1.04=300.00\n\n", text);
+            DataGridView grid = app.Get<DataGridView>("Pars");
+            Raise(grid, "OnCellMouseEnter", new DataGridViewCellEventArgs(2, 5));
+            Assert.Equal(user + "24:45:28 4,000.00\n", grid[2, 5].ToolTipText);   // 1.06
+        }
+
+        [Fact]
+        public void ParametersAreLockedToTheUserAndWritesToAnotherLockAreRefused()
+        {
+            TData pars = Show("Parameters", "DataPars");
+            Answers(f => ((Button)f.Controls["LockButton"]).PerformClick(), Close);   // lock to my ID 7
+            app.Click("menuUnlockParameters");
+            Assert.Equal(7u, Comm.eReadEEPROM(16));
+            Answers(f => ((Button)f.Controls["UnlockButton"]).PerformClick(), Close);
+            app.Click("menuUnlockParameters");
+            Assert.Equal(0u, Comm.eReadEEPROM(16));
+
+            // locked by user 5 (not in the table): my write is refused with the lock message
+            Comm.eWriteEEPROM(16, 5);
+            Comm.eWriteVariable(497, 0);
+            string message = null;
+            Answers(Close, f => { message = f.Controls["MsgText"].Text; f.Close(); });
+            app.Click("writeToolStripMenuItem");
+            Assert.Equal(Form1.Msg.S("parametersLocked") + "\n\r" + Form1.Msg.S("User") + ":No.:5", message);
+            Comm.eWriteVariable(493, 5);              // user 5 lifts the lock
+            Comm.eWriteEEPROM(16, 0);
+            Comm.eWriteVariable(497, 0);
+        }
     }
 
     /// <summary>The jobs that clear or rewrite the EEPROM, on a program of their own.</summary>
