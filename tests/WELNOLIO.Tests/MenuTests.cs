@@ -1,0 +1,97 @@
+using System;
+using System.Collections.Generic;
+using System.Windows.Forms;
+using Microsoft.Win32;
+using Xunit;
+using V = WELNOLIO.Tests.VariablesDiagnosticsTests;
+
+namespace WELNOLIO.Tests
+{
+    /// <summary>Options, the status bar, the Tools and Help menus and closing.</summary>
+    public class MenuTests : IClassFixture<AppFixture>
+    {
+        readonly AppFixture app;
+        readonly V ui;
+        public MenuTests(AppFixture f) { app = f; ui = new V(f); }
+
+        const string Key = "Software\\WELNOLIO\\INISettings";
+        string Status { get { return app.Get<ToolStripStatusLabel>("TS2").Text; } }
+
+        void Options(Action<Options> set, params Action<Form>[] then)
+        {
+            List<Action<Form>> acts = new List<Action<Form>> { f => { set((Options)f); f.DialogResult = DialogResult.OK; } };
+            acts.AddRange(then);
+            V.Answers(acts.ToArray());
+            app.Click("optionsToolStripMenuItem");
+        }
+
+        [Fact]
+        public void OptionsAreKeptAcrossARestartAndClosingAsksToSaveChangedParameters()
+        {
+            ui.Show("Parameters", "DataPars");        // read parameters count as changed
+            Options(o => { o.PgmCmdLine.Text = "true"; o.StoreMainCheckBox.Checked = false; });
+            Assert.Equal("true", app.Get<string>("sPgmCmdLine"));
+            List<string> said = new List<string>();
+            Action<Form> ask = f => { said.Add(f.Text); f.DialogResult = said.Count > 1 ? DialogResult.No : DialogResult.Cancel; };
+            V.Answers(ask);
+            app.Form.Close();
+            Assert.False(app.Form.IsDisposed);        // Cancel keeps the program open
+            V.Answers(ask);
+            app.Form.Close();
+            Assert.True(app.Form.IsDisposed);
+            Assert.Equal(new[] { Form1.Msg.S("Save_parameters"), Form1.Msg.S("Save_parameters") }, said);
+            using (RegistryKey key = Registry.CurrentUser.CreateSubKey(Key))
+                Assert.Equal(new object[] { "true", "False" }, new[] { key.GetValue("PgmCmdLine"), key.GetValue("StoreMain") });
+            app.Form = new Form1();
+            app.Form.Show();
+            app.Pump(() => Status == Form1.Msg.S("M_ONLINE"), 20000);
+            Assert.Equal(new object[] { "true", false }, new object[] { app.Get<string>("sPgmCmdLine"), app.Get<bool>("storeMain") });
+        }
+
+        [Fact]
+        public void StatusBarTogglesOffLineAndShowsTheErrorHistory()
+        {
+            app.Click("TS2");
+            Assert.Equal(Form1.Msg.S("M_OFFLINE"), Status);
+            app.Pump(500);
+            Assert.Equal(Form1.Msg.S("M_OFFLINE"), Status);
+            app.Click("TS2");
+            app.Pump(() => Status == Form1.Msg.S("M_ONLINE"));
+            string history = null;
+            V.Answers(f => { history = f.Controls["MsgText"].Text; f.Close(); });
+            V.Raise(app.Get<ToolStripStatusLabel>("StatusText"), "OnDoubleClick", EventArgs.Empty);
+            Assert.Contains(Form1.Msg.S("Default_configuration_loaded"), history);
+        }
+
+        [Fact]
+        public void ResetAndProgramLeaveTheLineUntilTheDeviceAnswers()
+        {
+            app.Click("resetToolStripMenuItem");
+            Assert.Equal(Form1.Msg.S("M_OFFLINE"), Status);
+            Assert.Equal(12816u, ui.Comm.eReadVariable(494));
+            app.Pump(() => Status == Form1.Msg.S("M_ONLINE"));
+
+            Options(o => o.PgmCmdLine.Text = "true");
+            app.Click("programmToolStripMenuItem");
+            Assert.True(ui.Comm.Protocol.Com.IsOpen);
+            app.Pump(() => ui.Comm.eReadVariable(511) == 142);
+        }
+
+        [Fact]
+        public void HelpAndLogFilesShowTheirErrorsAndTheAboutBox()
+        {
+            List<string> said = new List<string>();
+            Action<Form> note = f => { said.Add(f.Controls["MsgText"].Text); f.Close(); };
+            V.Answers(note);
+            app.Click("contentsToolStripMenuItem");
+            Assert.EndsWith("Manual.pdf", said[0]);
+            V.Answers(note, note);
+            app.Click("loadLogFileToolStripMenuItem");
+            Assert.EndsWith(".txt", said[2]);
+            string title = null;
+            V.Answers(f => { title = f.Text; f.Close(); });
+            app.Click("aboutToolStripMenuItem");
+            Assert.Contains("WELNOLIO", title);
+        }
+    }
+}
