@@ -27,6 +27,7 @@ namespace WELNOLIO
             Seq.StartChangedEvent += StartButtonMsg;
             Seq.Init(DataLJVars, DataMVars, Comm, LJ, Msg, TesterLogRTB, UserName);
             Comm.Protocol.pPb = pbGraph;
+            Comm.Protocol.tbTemp = TTemp;
             myPane = zg1.GraphPane;
             list1 = new PointPairList();
             list2 = new PointPairList();
