@@ -928,7 +928,8 @@ namespace WELNOLIO
             this.Pars.Name = "Pars";
             this.Pars.CellEnter += new DataGridViewCellEventHandler(this.Pars_CellEnter);
             this.Pars.CellMouseEnter += new DataGridViewCellEventHandler(this.Pars_CellMouseEnter);
-            this.Pars.CellValidated += new DataGridViewCellEventHandler(this.Pars_CellValidated);
+            // Mono raises CellValidated before it commits the edited value; CellValueChanged comes after it
+            this.Pars.CellValueChanged += new DataGridViewCellEventHandler(this.Pars_CellValidated);
             this.Pars.SelectionChanged += new EventHandler(this.Pars_SelectionChanged);
             this.Pars.UserAddedRow += new DataGridViewRowEventHandler(this.Grid_UserAddedRow);
             this.Pars.UserDeletingRow += new DataGridViewRowCancelEventHandler(this.Grid_UserDeletingRow);

@@ -1,0 +1,156 @@
+using System;
+using System.IO;
+using System.Windows.Forms;
+using Xunit;
+
+namespace WELNOLIO.Tests
+{
+    /// <summary>Main, Parameters and configuration jobs of the running program (Form1) against the stand-in.</summary>
+    public class MainParametersTests : IClassFixture<AppFixture>
+    {
+        readonly AppFixture app;
+        public MainParametersTests(AppFixture f) { app = f; }
+
+        static string S(string key) { return Form1.Msg.S(key); }
+
+        TThreadingDevice Comm { get { return app.Get<TThreadingDevice>("Comm"); } }
+        TData Pars { get { return app.Get<TData>("DataPars"); } }
+        string Status { get { return app.Get<ToolStripStatusLabel>("StatusText").Text; } }
+
+        // The device changes a RAM variable (as the controller would on its own).
+        void SetVariable(int address, uint value)
+        {
+            Comm.WaitUntilFree();
+            Comm.eWriteVariable(address, value);
+        }
+
+        void Show(string page)
+        {
+            TabControl tc = app.Get<TabControl>("TC");
+            tc.SelectedTab = tc.TabPages[page];
+            if (page == "Parameters") app.Pump(() => Pars.DataLoaded && app.Get<int>("requestState") == 0, 20000);
+        }
+
+        // Types into a cell of a grid and leaves it, as the user does.
+        void Edit(DataGridView grid, int col, int row, string text)
+        {
+            grid.CurrentCell = grid[col, row];
+            Assert.True(grid.BeginEdit(true));
+            grid.EditingControl.Text = text;
+            grid.NotifyCurrentCellDirty(true);
+            grid.CurrentCell = grid[col == 1 ? 0 : 1, row];
+            app.Pump(200);
+        }
+
+        int Row(string number)
+        {
+            DataGridView grid = app.Get<DataGridView>("Pars");
+            for (int i = 0; i < grid.RowCount; i++) if ((string)grid[0, i].Value == number) return i;
+            return -1;
+        }
+
+        // Job 1: the main values, the state line and Options > store main.
+        [Fact]
+        public void MainShowsStateWarningsWarningCodeAndStoresMain()
+        {
+            Show("Main");
+            Label msg = app.Get<Label>("MsgLabel");
+            app.Pump(() => msg.Text.StartsWith(S("STATUS_INVERTER_1")));
+            SetVariable(0x0e, 0x05);                                   // 2.1 warnings
+            app.Pump(() => msg.Text == S("STATUS_INVERTER_1") + " " + S("Controller_temperature_high") + S("Battery_voltage_low"));
+            SetVariable(0x0d, 5);                                      // 2.01 warning code -> Diag 1.05
+            app.Pump(() => msg.Text == "Controller overtemperature");
+            SetVariable(0x0d, 99);                                     // no such diagnostics entry
+            app.Pump(() => msg.Text == S("Unknown_ERR_Code") + ":99");
+            SetVariable(0x0d, 0);
+            SetVariable(0x0e, 0);
+
+            string csv = app.Get<string>("sLogDefaultDirectory") + "WelnolioMain.csv";
+            AppFixture.Answer(f => { ((Options)f).StoreMainCheckBox.Checked = true; ((Button)f.AcceptButton).PerformClick(); });
+            app.Click("optionsToolStripMenuItem");
+            app.Pump(() => File.Exists(csv) && File.ReadAllLines(csv).Length == 2);
+            string[] lines = File.ReadAllLines(csv);
+            Assert.StartsWith("time\tUdc\tUbat", lines[0]);
+            Assert.Contains("\t 48.00\t 48.20\t", lines[1]);
+        }
+
+        // Job 2: the first visit reads the parameters; an edit writes the word and the new CRC.
+        [Fact]
+        public void ParametersAreReadAndAnEditIsWrittenWithItsCrc()
+        {
+            Show("Parameters");
+            TData pars = Pars;
+            Assert.Equal("48.00", pars[pars.IndexFromNumber(1.01)].Value.Trim());
+            DataGridView grid = app.Get<DataGridView>("Pars");
+            Edit(grid, 2, Row("1.04"), "321");
+            Comm.WaitUntilFree();
+            Assert.Equal(321u, Comm.eReadEEPROM(0x26));
+            Assert.Equal(pars.CalcCRC(), Comm.eReadEEPROM(0x3e));
+            Assert.EndsWith("*", app.Form.Text);
+            Assert.Equal("Max motor current", app.Get<Label>("NameVal").Text);   // the details panel follows the cell
+            Assert.Equal("500", app.Get<Label>("MaxVal").Text);
+            Edit(grid, 2, Row("1.04"), "900");                         // beyond 500: clamped
+            Assert.Contains(S("Value_too_high") + "! 1.04:500", app.Get<System.Collections.Generic.List<string>>("ErrLog"));
+            Comm.WaitUntilFree();
+            Assert.Equal(500u, Comm.eReadEEPROM(0x26));
+        }
+    
+        // Another tool writes a parameter word and the CRC of the words 0x20..0x3c (CRC-16, high byte first).
+        void DeviceWrite(int address, uint value, bool crc)
+        {
+            Comm.WaitUntilFree();
+            Comm.eWriteEEPROM(address, value);
+            uint c = 0;
+            for (int a = 0x20; a <= 0x3c && crc; a += 2)
+                foreach (uint b in new[] { Comm.eReadEEPROM(a) >> 8, Comm.eReadEEPROM(a) & 0xff })
+                {
+                    c ^= b;
+                    for (int k = 0; k < 8; k++) c = (c & 1) != 0 ? c >> 1 ^ 0xA001 : c >> 1;
+                }
+            if (crc) Comm.eWriteEEPROM(0x3e, c);
+        }
+
+        // Job 2: a CRC changed on the device asks read / write / offline; Tools > Read data; Write data.
+        [Fact]
+        public void ChangedDeviceCrcAsksAndReadDataAndWriteDataFollowTheDevice()
+        {
+            Show("Parameters");
+            TData pars = Pars;
+            int i = pars.IndexFromNumber(1.08);
+            DeviceWrite(0x2e, 5, true);
+            AppFixture.Answer(f => ((CustomMsgBox)f).MBRead.PerformClick());
+            app.Pump(() => pars[i].Value.Trim() == "5");
+
+            DeviceWrite(0x2e, 6, false);
+            app.Click("readDataToolStripMenuItem");
+            Assert.Equal("6", pars[i].Value.Trim());
+            DataGridView grid = app.Get<DataGridView>("Pars");
+            typeof(DataGridView).GetMethod("OnCellMouseEnter", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
+                .Invoke(grid, new object[] { new DataGridViewCellEventArgs(2, Row("1.08")) });
+            Assert.Equal("5", grid[2, Row("1.08")].ToolTipText.Trim());   // the old value
+
+            DeviceWrite(0x2e, 7, false);
+            app.Click("WriteDataButton");                              // writes the table and its CRC
+            Comm.WaitUntilFree();
+            Assert.Equal(6u, Comm.eReadEEPROM(0x2e));
+            Assert.Equal(pars.GetCRC(), Comm.eReadEEPROM(0x3e));
+        }
+
+        // Job 2: a parameter above the user's level is shown (Options > show all) but read-only.
+        [Fact]
+        public void ParameterAboveTheUsersLevelIsReadOnly()
+        {
+            Show("Parameters");
+            DataGridView grid = app.Get<DataGridView>("Pars");
+            Edit(grid, 5, Row("9.01"), "2000");                        // level 1000 edits the level column
+            AppFixture.Answer(f => { ((Options)f).ShowAllParameters.Checked = true; ((Button)f.AcceptButton).PerformClick(); });
+            app.Click("optionsToolStripMenuItem");
+            Assert.True(grid[2, Row("9.01")].ReadOnly);
+            Assert.False(grid[2, Row("9.02")].ReadOnly);
+            Edit(grid, 5, Row("9.01"), "100");
+            AppFixture.Answer(f => { ((Options)f).ShowAllParameters.Checked = false; ((Button)f.AcceptButton).PerformClick(); });
+            app.Click("optionsToolStripMenuItem");
+            Assert.False(grid[2, Row("9.01")].ReadOnly);
+        }
+    }
+}
