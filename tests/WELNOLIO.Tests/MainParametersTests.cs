@@ -1,5 +1,7 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
+using System.Reflection;
 using System.Windows.Forms;
 using Xunit;
 
@@ -66,12 +68,28 @@ namespace WELNOLIO.Tests
             SetVariable(0x0e, 0);
 
             string csv = app.Get<string>("sLogDefaultDirectory") + "WelnolioMain.csv";
-            AppFixture.Answer(f => { ((Options)f).StoreMainCheckBox.Checked = true; ((Button)f.AcceptButton).PerformClick(); });
-            app.Click("optionsToolStripMenuItem");
+            StoreMain(false, false);
+            File.Delete(csv);
+            app.Pump(1500);
+            Assert.False(File.Exists(csv));
+            StoreMain(true, false);                                    // once: a new file, header and one row
             app.Pump(() => File.Exists(csv) && File.ReadAllLines(csv).Length == 2);
             string[] lines = File.ReadAllLines(csv);
             Assert.StartsWith("time\tUdc\tUbat", lines[0]);
             Assert.Contains("\t 48.00\t 48.20\t", lines[1]);
+            StoreMain(false, true);                                    // continuously: rows are appended
+            app.Pump(() => File.ReadAllLines(csv).Length > 2);
+        }
+
+        void StoreMain(bool once, bool continuously)
+        {
+            AppFixture.Answer(f =>
+            {
+                ((Options)f).StoreMainCheckBox.Checked = once;
+                ((Options)f).StoreMainContCheckBox.Checked = continuously;
+                ((Button)f.AcceptButton).PerformClick();
+            });
+            app.Click("optionsToolStripMenuItem");
         }
 
         // Job 2: the first visit reads the parameters; an edit writes the word and the new CRC.
@@ -151,6 +169,110 @@ namespace WELNOLIO.Tests
             AppFixture.Answer(f => { ((Options)f).ShowAllParameters.Checked = false; ((Button)f.AcceptButton).PerformClick(); });
             app.Click("optionsToolStripMenuItem");
             Assert.False(grid[2, Row("9.01")].ReadOnly);
+        }
+    }
+
+    /// <summary>Parameter files, Convert parameters and configuration, off line (status bar click) as with files alone.</summary>
+    public class ParameterFileTests : IClassFixture<AppFixture>
+    {
+        readonly AppFixture app;
+        readonly string dir;
+        TData Pars { get { return app.Get<TData>("DataPars"); } }
+
+        public ParameterFileTests(AppFixture f)
+        {
+            app = f;
+            dir = Path.Combine(app.Dir, "files") + "/";
+            Directory.CreateDirectory(dir);
+            if (!app.Get<bool>("offlineMode")) app.Click("TS2");
+        }
+
+        static string S(string key) { return Form1.Msg.S(key); }
+        string Value(string number) { return Pars[Pars.IndexFromNumber(number)].Value.Trim(); }
+        List<string> Errs { get { return app.Get<List<string>>("ErrLog"); } }
+
+        void Show(string page)
+        {
+            TabControl tc = app.Get<TabControl>("TC");
+            tc.SelectedTab = tc.TabPages[page];
+        }
+
+        static void Write(string file, string text)
+        {
+            File.WriteAllBytes(file, Array.ConvertAll(new EncoderDecoder().Encode(text).ToCharArray(), c => (byte)c));
+        }
+
+        static string Read(string file)
+        {
+            byte[] b = File.ReadAllBytes(file);
+            return new EncoderDecoder().Decode(b, b.Length);
+        }
+
+        // Answers a file dialog with this name; then() first sets up the answer of the window that follows.
+        static void AnswerFile(string file, Action then)
+        {
+            AppFixture.Answer(f =>
+            {
+                then();
+                object dialog = f.GetType().GetField("owner", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(f);
+                AppFixture.Field<ComboBox>(dialog, "fileNameComboBox").Text = file;
+                AppFixture.Field<Button>(dialog, "openSaveButton").PerformClick();
+            });
+        }
+
+        void Load(string file)
+        {
+            AppFixture.AnswerFile(file);
+            app.Click("LoadDataMenu");
+        }
+
+        // Job 3: load (a file of another version fails), save, save the selected rows, recent files.
+        [Fact]
+        public void ParameterFilesLoadSaveAndReopen()
+        {
+            Show("Parameters");
+            Write(dir + "v150.p51_150", "[type]:=2\n[devver]:=5100\n[ver]:=150\n:1.01;50");
+            Load(dir + "v150.p51_150");
+            Assert.Contains(S("Error_loading_configuration_Offline_mode"), Errs);
+            Write(dir + "a.p51_142", "[type]:=2\n[devver]:=5100\n[ver]:=142\n:1.01;50\n:1.08;7");
+            Write(dir + "b.p51_142", "[type]:=2\n[devver]:=5100\n[ver]:=142\n:1.08;3");
+            Load(dir + "a.p51_142");
+            Assert.Equal("50.00", Value("1.01"));
+            Assert.Equal("7", Value("1.08"));
+            Load(dir + "b.p51_142");
+            Assert.Equal("3", Value("1.08"));
+            Assert.Equal(dir + "a.p51_142", app.Get<ToolStripMenuItem>("fn4").Text);   // the newest last
+            Assert.Equal(dir + "b.p51_142", app.Get<ToolStripMenuItem>("fn5").Text);
+            bool asked = false;
+            AppFixture.Answer(f => { asked = true; f.DialogResult = DialogResult.No; });   // b counts as unsaved: do not save it
+            app.Click("fn4");
+            Assert.True(asked);
+            Assert.Equal("7", Value("1.08"));
+
+            AppFixture.AnswerFile(dir + "all.p51_142");
+            app.Click("SaveDataMenu");
+            Assert.Contains(":1.08;7", Read(dir + "all.p51_142"));
+            Assert.DoesNotContain("*", app.Form.Text);
+            DataGridView grid = app.Get<DataGridView>("Pars");
+            grid.ClearSelection();
+            grid[2, 0].Selected = grid[2, 7].Selected = true;
+            AppFixture.AnswerFile(dir + "sel.p51_142");
+            app.Click("contextMenuStripSaveSelectedParameters");
+            string[] sel = Read(dir + "sel.p51_142").Split('\n');
+            Assert.Equal(5, sel.Length);
+            Assert.Contains(sel, l => l.Replace(" ", "") == ":1.08;7");
+        }
+
+        // Job 3: an .edf file asks for the controller class (its file carries none); SAC1 has no configuration here.
+        [Fact]
+        public void EdfFileAsksForTheControllerClass()
+        {
+            Show("Parameters");
+            Write(dir + "x.edf", "[type]:=2\n[ver]:=142\n#480");
+            string b4000 = "SAC" + TData.GetDeviceName(4000, 0);
+            AnswerFile(dir + "x.edf", () => AppFixture.Answer(f => { foreach (Control c in f.Controls) if (c.Text == b4000) ((Button)c).PerformClick(); }));
+            app.Click("LoadDataMenu");
+            Assert.Contains(Errs, m => m.StartsWith(S("Error_loading_default_configuration")) && m.Contains("Default.cp1_142"));
         }
     }
 }
