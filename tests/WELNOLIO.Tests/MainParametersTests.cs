@@ -274,5 +274,43 @@ namespace WELNOLIO.Tests
             app.Click("LoadDataMenu");
             Assert.Contains(Errs, m => m.StartsWith(S("Error_loading_default_configuration")) && m.Contains("Default.cp1_142"));
         }
+
+        // Job 3: Edit > Copy all puts the page on the clipboard; Store to log file appends it to the log.
+        [Fact]
+        public void CopyAllAndStoreToLogFile()
+        {
+            Show("Parameters");
+            Load(WriteA());
+            app.Click("copyAllToolStripMenuItem");
+            Assert.Contains("Nominal battery voltage", Clipboard.GetText());
+            string log = app.Get<TLog>("CalibLog").LogFileName;
+            app.Click("storeToLogFileToolStripMenuItem");
+            Assert.Contains("Nominal battery voltage", File.ReadAllText(log));
+        }
+
+        string WriteA()
+        {
+            Write(dir + "a.p51_142", "[type]:=2\n[devver]:=5100\n[ver]:=142\n:1.01;50\n:1.08;7");
+            return dir + "a.p51_142";
+        }
+
+        // Job 4: Tools > Convert parameters takes a 1.42 set to 1.43 (values by number, 1.11 new), and any other back to 1.42.
+        [Fact]
+        public void ConvertParametersTo143AndBack()
+        {
+            Show("Parameters");
+            Load(WriteA());
+            AppFixture.Answer(f => f.Close());                         // the "Converted" message
+            app.Click("ConvertParametersStripMenuItem8");
+            Assert.Equal(143, Pars.version);
+            Assert.Equal("50.00", Value("1.01"));
+            Assert.Equal("7", Value("1.08"));
+            Assert.Equal(3000, Pars[Pars.IndexFromNumber(1.11)].ValueFixedPoint);   // new in 1.43: its default
+            AppFixture.Answer(f => f.Close());
+            app.Click("ConvertParametersStripMenuItem8");
+            Assert.Equal(142, Pars.version);
+            Assert.Equal("7", Value("1.08"));
+            Assert.Equal(-1, Pars.IndexFromNumber(1.11));
+        }
     }
 }
