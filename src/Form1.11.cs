@@ -30,6 +30,7 @@ namespace WELNOLIO
             list2 = new PointPairList();
             CommPortOpen();
             timer1.Enabled = true;
+            SetCurrentDataPage(Comm.version, Comm.versionClass);
             setLocking();
             SetCaption();
         }

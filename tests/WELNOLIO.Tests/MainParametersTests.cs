@@ -312,5 +312,54 @@ namespace WELNOLIO.Tests
             Assert.Equal("7", Value("1.08"));
             Assert.Equal(-1, Pars.IndexFromNumber(1.11));
         }
+
+        // Job 5 (level 1000): row buttons, Save / Load configuration, Options > configuration fields, Decode / Encode file.
+        [Fact]
+        public void ConfigurationRowsSaveLoadFieldsAndFileCoding()
+        {
+            Show("Main");
+            TData main = app.Get<TData>("DataMVars");
+            DataGridView grid = app.Get<DataGridView>("MVars");
+            grid.CurrentCell = grid[0, 0];
+            app.Click("DataDown");
+            Assert.Equal("1.02", main[0].Number);
+            app.Click("DataUp");
+            Assert.Equal("1.01", main[0].Number);
+            app.Click("DataInsert");
+            Assert.Equal(10, main.Count);
+            app.Click("DataDelete");
+            app.Click("DataDelete");                                   // and 1.01
+            Assert.Equal(8, main.Count);
+            AppFixture.AnswerFile(dir + "cfg.cm51_142");
+            app.Click("SaveConfigButton");
+            AppFixture.AnswerFile(Path.GetDirectoryName(typeof(Form1).Assembly.Location) + "/Default.cm51_142");
+            app.Click("openToolStripMenuItem");
+            Assert.Equal(9, main.Count);
+            AppFixture.AnswerFile(dir + "cfg.cm51_142");
+            app.Click("LoadConfigButton");
+            Assert.Equal(S("Configuration_loaded") + ":" + dir + "cfg.cm51_142", app.Get<ToolStripStatusLabel>("StatusText").Text);
+            Assert.Equal(8, main.Count);
+            Assert.Equal("Ubat", main[0].Name);                        // from cfg.cm51_142_Default
+
+            string fields = "";
+            AppFixture.Answer(f =>
+            {
+                Options o = (Options)f;
+                fields = o.T1.Text + " " + o.T2.Text + " " + o.T3.Text;
+                AppFixture.Answer(g => g.Close());                     // "x" is no number
+                o.T2.Text = "x";
+                ((Button)f.AcceptButton).PerformClick();
+            });
+            app.Click("optionsToolStripMenuItem");
+            Assert.Equal("0 142 5100", fields);
+            Assert.Equal(142, main.version);
+
+            AnswerFile(dir + "cfg.cm51_142", () => AppFixture.AnswerFile(dir + "cfg.ucm51_142"));
+            app.Click("decodeFileToolStripMenuItem");
+            Assert.StartsWith("[type]:=0\n[devver]:=5100\n[ver]:=142\n#1.02;", File.ReadAllText(dir + "cfg.ucm51_142"));
+            AnswerFile(dir + "cfg.ucm51_142", () => AppFixture.AnswerFile(dir + "enc.cm51_142"));
+            app.Click("EncodeFiletoolStripMenuItem");
+            Assert.Equal(File.ReadAllBytes(dir + "cfg.cm51_142"), File.ReadAllBytes(dir + "enc.cm51_142"));
+        }
     }
 }
