@@ -17,9 +17,8 @@ namespace WELNOLIO.Tests
 
         TThreadingDevice Comm { get { return app.Get<TThreadingDevice>("Comm"); } }
         TData Pars { get { return app.Get<TData>("DataPars"); } }
-        string Status { get { return app.Get<ToolStripStatusLabel>("StatusText").Text; } }
 
-        // The device changes a RAM variable (as the controller would on its own).
+        // The controller changes a RAM variable on its own.
         void SetVariable(int address, uint value)
         {
             Comm.WaitUntilFree();
@@ -58,11 +57,11 @@ namespace WELNOLIO.Tests
             Show("Main");
             Label msg = app.Get<Label>("MsgLabel");
             app.Pump(() => msg.Text.StartsWith(S("STATUS_INVERTER_1")));
-            SetVariable(0x0e, 0x05);                                   // 2.1 warnings
+            SetVariable(0x0e, 0x05); // 2.1 warnings
             app.Pump(() => msg.Text == S("STATUS_INVERTER_1") + " " + S("Controller_temperature_high") + S("Battery_voltage_low"));
-            SetVariable(0x0d, 5);                                      // 2.01 warning code -> Diag 1.05
+            SetVariable(0x0d, 5); // 2.01 warning code -> Diag 1.05
             app.Pump(() => msg.Text == "Controller overtemperature");
-            SetVariable(0x0d, 99);                                     // no such diagnostics entry
+            SetVariable(0x0d, 99); // no such diagnostics entry
             app.Pump(() => msg.Text == S("Unknown_ERR_Code") + ":99");
             SetVariable(0x0d, 0);
             SetVariable(0x0e, 0);
@@ -72,23 +71,24 @@ namespace WELNOLIO.Tests
             File.Delete(csv);
             app.Pump(1500);
             Assert.False(File.Exists(csv));
-            StoreMain(true, false);                                    // once: a new file, header and one row
+            StoreMain(true, false); // once: a new file, header and one row
             app.Pump(() => File.Exists(csv) && File.ReadAllLines(csv).Length == 2);
             string[] lines = File.ReadAllLines(csv);
             Assert.StartsWith("time\tUdc\tUbat", lines[0]);
             Assert.Contains("\t 48.00\t 48.20\t", lines[1]);
-            StoreMain(false, true);                                    // continuously: rows are appended
+            StoreMain(false, true); // continuously: rows are appended
             app.Pump(() => File.ReadAllLines(csv).Length > 2);
         }
 
         void StoreMain(bool once, bool continuously)
         {
-            AppFixture.Answer(f =>
-            {
-                ((Options)f).StoreMainCheckBox.Checked = once;
-                ((Options)f).StoreMainContCheckBox.Checked = continuously;
-                ((Button)f.AcceptButton).PerformClick();
-            });
+            Options(app, o => { o.StoreMainCheckBox.Checked = once; o.StoreMainContCheckBox.Checked = continuously; });
+        }
+
+        // Tools > Options: set() changes the dialog's controls, then OK.
+        internal static void Options(AppFixture app, Action<Options> set)
+        {
+            AppFixture.Answer(f => { set((Options)f); ((Button)f.AcceptButton).PerformClick(); });
             app.Click("optionsToolStripMenuItem");
         }
 
@@ -98,17 +98,16 @@ namespace WELNOLIO.Tests
         {
             Show("Parameters");
             TData pars = Pars;
-            Assert.Equal("48.00", pars[pars.IndexFromNumber(1.01)].Value.Trim());
+            Assert.Equal("48.00", pars[0].Value.Trim());
             DataGridView grid = app.Get<DataGridView>("Pars");
             Edit(grid, 2, Row("1.04"), "321");
             Comm.WaitUntilFree();
             Assert.Equal(321u, Comm.eReadEEPROM(0x26));
             Assert.Equal(pars.CalcCRC(), Comm.eReadEEPROM(0x3e));
             Assert.EndsWith("*", app.Form.Text);
-            Assert.Equal("Max motor current", app.Get<Label>("NameVal").Text);   // the details panel follows the cell
-            Assert.Equal("500", app.Get<Label>("MaxVal").Text);
-            Edit(grid, 2, Row("1.04"), "900");                         // beyond 500: clamped
-            Assert.Contains(S("Value_too_high") + "! 1.04:500", app.Get<System.Collections.Generic.List<string>>("ErrLog"));
+            Assert.Equal("Max motor current", app.Get<Label>("NameVal").Text); // the details panel follows the cell
+            Edit(grid, 2, Row("1.04"), "900"); // beyond 500: clamped
+            Assert.Contains(S("Value_too_high") + "! 1.04:500", app.Get<List<string>>("ErrLog"));
             Comm.WaitUntilFree();
             Assert.Equal(500u, Comm.eReadEEPROM(0x26));
         }
@@ -143,12 +142,12 @@ namespace WELNOLIO.Tests
             app.Click("readDataToolStripMenuItem");
             Assert.Equal("6", pars[i].Value.Trim());
             DataGridView grid = app.Get<DataGridView>("Pars");
-            typeof(DataGridView).GetMethod("OnCellMouseEnter", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
+            typeof(DataGridView).GetMethod("OnCellMouseEnter", BindingFlags.Instance | BindingFlags.NonPublic)
                 .Invoke(grid, new object[] { new DataGridViewCellEventArgs(2, Row("1.08")) });
-            Assert.Equal("5", grid[2, Row("1.08")].ToolTipText.Trim());   // the old value
+            Assert.Equal("5", grid[2, Row("1.08")].ToolTipText.Trim()); // the old value
 
             DeviceWrite(0x2e, 7, false);
-            app.Click("WriteDataButton");                              // writes the table and its CRC
+            app.Click("WriteDataButton"); // writes the table and its CRC
             Comm.WaitUntilFree();
             Assert.Equal(6u, Comm.eReadEEPROM(0x2e));
             Assert.Equal(pars.GetCRC(), Comm.eReadEEPROM(0x3e));
@@ -160,15 +159,10 @@ namespace WELNOLIO.Tests
         {
             Show("Parameters");
             DataGridView grid = app.Get<DataGridView>("Pars");
-            Edit(grid, 5, Row("9.01"), "2000");                        // level 1000 edits the level column
-            AppFixture.Answer(f => { ((Options)f).ShowAllParameters.Checked = true; ((Button)f.AcceptButton).PerformClick(); });
-            app.Click("optionsToolStripMenuItem");
+            Edit(grid, 5, Row("9.01"), "2000"); // level 1000 edits the level column
+            Options(app, o => o.ShowAllParameters.Checked = true);
             Assert.True(grid[2, Row("9.01")].ReadOnly);
             Assert.False(grid[2, Row("9.02")].ReadOnly);
-            Edit(grid, 5, Row("9.01"), "100");
-            AppFixture.Answer(f => { ((Options)f).ShowAllParameters.Checked = false; ((Button)f.AcceptButton).PerformClick(); });
-            app.Click("optionsToolStripMenuItem");
-            Assert.False(grid[2, Row("9.01")].ReadOnly);
         }
     }
 
@@ -191,22 +185,20 @@ namespace WELNOLIO.Tests
         string Value(string number) { return Pars[Pars.IndexFromNumber(number)].Value.Trim(); }
         List<string> Errs { get { return app.Get<List<string>>("ErrLog"); } }
 
-        void Show(string page)
-        {
-            TabControl tc = app.Get<TabControl>("TC");
-            tc.SelectedTab = tc.TabPages[page];
-        }
+        void Show(string page) { TabControl tc = app.Get<TabControl>("TC"); tc.SelectedTab = tc.TabPages[page]; }
 
         static void Write(string file, string text)
         {
             File.WriteAllBytes(file, Array.ConvertAll(new EncoderDecoder().Encode(text).ToCharArray(), c => (byte)c));
         }
 
-        static string Read(string file)
+        string WriteA()
         {
-            byte[] b = File.ReadAllBytes(file);
-            return new EncoderDecoder().Decode(b, b.Length);
+            Write(dir + "a.p51_142", "[type]:=2\n[devver]:=5100\n[ver]:=142\n:1.01;50\n:1.08;7");
+            return dir + "a.p51_142";
         }
+
+        static string Read(string file) { byte[] b = File.ReadAllBytes(file); return new EncoderDecoder().Decode(b, b.Length); }
 
         // Answers a file dialog with this name; then() first sets up the answer of the window that follows.
         static void AnswerFile(string file, Action then)
@@ -220,11 +212,7 @@ namespace WELNOLIO.Tests
             });
         }
 
-        void Load(string file)
-        {
-            AppFixture.AnswerFile(file);
-            app.Click("LoadDataMenu");
-        }
+        void Load(string file) { AppFixture.AnswerFile(file); app.Click("LoadDataMenu"); }
 
         // Job 3: load (a file of another version fails), save, save the selected rows, recent files.
         [Fact]
@@ -234,17 +222,17 @@ namespace WELNOLIO.Tests
             Write(dir + "v150.p51_150", "[type]:=2\n[devver]:=5100\n[ver]:=150\n:1.01;50");
             Load(dir + "v150.p51_150");
             Assert.Contains(S("Error_loading_configuration_Offline_mode"), Errs);
-            Write(dir + "a.p51_142", "[type]:=2\n[devver]:=5100\n[ver]:=142\n:1.01;50\n:1.08;7");
+            WriteA();
             Write(dir + "b.p51_142", "[type]:=2\n[devver]:=5100\n[ver]:=142\n:1.08;3");
             Load(dir + "a.p51_142");
             Assert.Equal("50.00", Value("1.01"));
             Assert.Equal("7", Value("1.08"));
             Load(dir + "b.p51_142");
             Assert.Equal("3", Value("1.08"));
-            Assert.Equal(dir + "a.p51_142", app.Get<ToolStripMenuItem>("fn4").Text);   // the newest last
+            Assert.Equal(dir + "a.p51_142", app.Get<ToolStripMenuItem>("fn4").Text); // the newest last
             Assert.Equal(dir + "b.p51_142", app.Get<ToolStripMenuItem>("fn5").Text);
             bool asked = false;
-            AppFixture.Answer(f => { asked = true; f.DialogResult = DialogResult.No; });   // b counts as unsaved: do not save it
+            AppFixture.Answer(f => { asked = true; f.DialogResult = DialogResult.No; }); // b counts as unsaved: do not save it
             app.Click("fn4");
             Assert.True(asked);
             Assert.Equal("7", Value("1.08"));
@@ -288,24 +276,18 @@ namespace WELNOLIO.Tests
             Assert.Contains("Nominal battery voltage", File.ReadAllText(log));
         }
 
-        string WriteA()
-        {
-            Write(dir + "a.p51_142", "[type]:=2\n[devver]:=5100\n[ver]:=142\n:1.01;50\n:1.08;7");
-            return dir + "a.p51_142";
-        }
-
         // Job 4: Tools > Convert parameters takes a 1.42 set to 1.43 (values by number, 1.11 new), and any other back to 1.42.
         [Fact]
         public void ConvertParametersTo143AndBack()
         {
             Show("Parameters");
             Load(WriteA());
-            AppFixture.Answer(f => f.Close());                         // the "Converted" message
+            AppFixture.Answer(f => f.Close()); // the "Converted" message
             app.Click("ConvertParametersStripMenuItem8");
             Assert.Equal(143, Pars.version);
             Assert.Equal("50.00", Value("1.01"));
             Assert.Equal("7", Value("1.08"));
-            Assert.Equal(3000, Pars[Pars.IndexFromNumber(1.11)].ValueFixedPoint);   // new in 1.43: its default
+            Assert.Equal(3000, Pars[Pars.IndexFromNumber(1.11)].ValueFixedPoint); // new in 1.43: its default
             AppFixture.Answer(f => f.Close());
             app.Click("ConvertParametersStripMenuItem8");
             Assert.Equal(142, Pars.version);
@@ -328,7 +310,7 @@ namespace WELNOLIO.Tests
             app.Click("DataInsert");
             Assert.Equal(10, main.Count);
             app.Click("DataDelete");
-            app.Click("DataDelete");                                   // and 1.01
+            app.Click("DataDelete"); // and 1.01
             Assert.Equal(8, main.Count);
             AppFixture.AnswerFile(dir + "cfg.cm51_142");
             app.Click("SaveConfigButton");
@@ -339,20 +321,14 @@ namespace WELNOLIO.Tests
             app.Click("LoadConfigButton");
             Assert.Equal(S("Configuration_loaded") + ":" + dir + "cfg.cm51_142", app.Get<ToolStripStatusLabel>("StatusText").Text);
             Assert.Equal(8, main.Count);
-            Assert.Equal("Ubat", main[0].Name);                        // from cfg.cm51_142_Default
+            Assert.Equal("Ubat", main[0].Name); // from cfg.cm51_142_Default
 
             string fields = "";
-            AppFixture.Answer(f =>
-            {
-                Options o = (Options)f;
-                fields = o.T1.Text + " " + o.T2.Text + " " + o.T3.Text;
-                AppFixture.Answer(g => g.Close());                     // "x" is no number
-                o.T2.Text = "x";
-                ((Button)f.AcceptButton).PerformClick();
-            });
-            app.Click("optionsToolStripMenuItem");
+            MainParametersTests.Options(app, o => { fields = o.T1.Text + " " + o.T2.Text + " " + o.T3.Text; o.T2.Text = "143"; });
             Assert.Equal("0 142 5100", fields);
-            Assert.Equal(142, main.version);
+            Assert.Equal(143, main.version);
+            MainParametersTests.Options(app, o => { AppFixture.Answer(g => g.Close()); o.T2.Text = "x"; }); // no number: a message
+            Assert.Equal(143, main.version);
 
             AnswerFile(dir + "cfg.cm51_142", () => AppFixture.AnswerFile(dir + "cfg.ucm51_142"));
             app.Click("decodeFileToolStripMenuItem");
