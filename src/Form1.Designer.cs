@@ -808,7 +808,7 @@ namespace WELNOLIO
             this.MVars.Dock = DockStyle.Fill;
             this.MVars.Name = "MVars";
             this.MVars.ReadOnly = true;
-            this.MVars.CellValidated += new DataGridViewCellEventHandler(this.MVars_CellValidated);
+            this.MVars.CellEndEdit += new DataGridViewCellEventHandler(this.MVars_CellValidated);
             this.MVars.UserAddedRow += new DataGridViewRowEventHandler(this.Grid_UserAddedRow);
             this.MVars.UserDeletingRow += new DataGridViewRowCancelEventHandler(this.Grid_UserDeletingRow);
             this.MVars.Paint += new PaintEventHandler(this.MVars_Paint);
@@ -928,8 +928,8 @@ namespace WELNOLIO
             this.Pars.Name = "Pars";
             this.Pars.CellEnter += new DataGridViewCellEventHandler(this.Pars_CellEnter);
             this.Pars.CellMouseEnter += new DataGridViewCellEventHandler(this.Pars_CellMouseEnter);
-            // Mono raises CellValidated before it commits the edited value; CellValueChanged comes after it
-            this.Pars.CellValueChanged += new DataGridViewCellEventHandler(this.Pars_CellValidated);
+            // Mono raises CellValidated of a bound grid before it commits the edited value; CellEndEdit comes after it
+            this.Pars.CellEndEdit += new DataGridViewCellEventHandler(this.Pars_CellValidated);
             this.Pars.SelectionChanged += new EventHandler(this.Pars_SelectionChanged);
             this.Pars.UserAddedRow += new DataGridViewRowEventHandler(this.Grid_UserAddedRow);
             this.Pars.UserDeletingRow += new DataGridViewRowCancelEventHandler(this.Grid_UserDeletingRow);
