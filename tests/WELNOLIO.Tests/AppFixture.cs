@@ -23,6 +23,7 @@ namespace WELNOLIO.Tests
             // WinForms keeps its connection for the rest of the process; a shell ends Xvfb once
             // this process is gone.
             int pid = Process.GetCurrentProcess().Id, n = 100 + pid % 800;
+            while (File.Exists("/tmp/.X" + n + "-lock")) n++;
             Process.Start(new ProcessStartInfo("sh", "-c \"Xvfb :" + n + " -nolisten tcp & while kill -0 " + pid + " 2>/dev/null; do sleep 1; done; kill $!\"") { UseShellExecute = false });
             for (int i = 0; i < 200 && !File.Exists("/tmp/.X11-unix/X" + n); i++) Thread.Sleep(25);
             Environment.SetEnvironmentVariable("DISPLAY", ":" + n);
@@ -108,6 +109,12 @@ namespace WELNOLIO.Tests
         {
             Stopwatch w = Stopwatch.StartNew();
             Pump(() => w.ElapsedMilliseconds >= ms, ms + 1000);
+        }
+
+        /// <summary>Raises a control's event the way the user's action does (its On... method).</summary>
+        public static void Raise(object control, string method, EventArgs e)
+        {
+            control.GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.NonPublic, null, new[] { e.GetType() }, null).Invoke(control, new object[] { e });
         }
 
         /// <summary>A control or field of Form1 by its name.</summary>

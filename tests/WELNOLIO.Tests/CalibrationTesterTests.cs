@@ -34,16 +34,11 @@ namespace WELNOLIO.Tests
             return Math.Round(volts * 32767 / 2.44) / scaling;
         }
 
-        static void Raise(object control, string method, EventArgs e)
-        {
-            control.GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.NonPublic, null, new[] { e.GetType() }, null).Invoke(control, new object[] { e });
-        }
-
         DataGridView ShowCalibration()
         {
             app.Get<TabControl>("TC").SelectedTab = app.Get<TabPage>("CalibrationPage");
             CheckBox auto = app.Get<CheckBox>("EnableAutoCalibration");
-            if (!auto.Checked) Raise(auto, "OnClick", EventArgs.Empty);   // the LabJack is read while checked
+            if (!auto.Checked) AppFixture.Raise(auto, "OnClick", EventArgs.Empty);   // the LabJack is read while checked
             return app.Get<DataGridView>("CalibVars");
         }
 
@@ -84,7 +79,7 @@ namespace WELNOLIO.Tests
             TextBox i1 = app.Get<TextBox>("CTB1"), angle = app.Get<TextBox>("CTB2");
             i1.Text = "12.5";
             angle.Text = "90";
-            Raise(angle, "OnKeyPress", new KeyPressEventArgs('\r'));
+            AppFixture.Raise(angle, "OnKeyPress", new KeyPressEventArgs('\r'));
             Assert.Equal(new[] { 125u, 16384u }, new[] { Comm.eReadVariable(24), Comm.eReadVariable(26) });
             Assert.Equal("12.50/90", i1.Text.Trim() + "/" + angle.Text.Trim());
 
@@ -98,9 +93,9 @@ namespace WELNOLIO.Tests
 
             // Calibrate Udc, then Calibrate 50% Ubat: the new factor from the two averages in RAM and EEPROM
             uint[] old = { Comm.eReadVariable(0x63), Comm.eReadVariable(0x64), Comm.eReadVariable(0x60) };
-            Raise(g, "OnCellClick", new DataGridViewCellEventArgs(6, 3));
+            AppFixture.Raise(g, "OnCellClick", new DataGridViewCellEventArgs(6, 3));
             TenSamples();
-            Raise(g, "OnCellClick", new DataGridViewCellEventArgs(7, 4));
+            AppFixture.Raise(g, "OnCellClick", new DataGridViewCellEventArgs(7, 4));
             int udc = (int)Math.Round(Measured(0.98, 268.58) / 48 * old[0]), ubat = (int)Math.Round((Measured(0.98, 268.58) / 48.2 * 0.5 + 0.5) * old[1]);
             Assert.Equal(new uint[] { (uint)udc, (uint)udc, (uint)ubat, (uint)ubat }, new[] { Comm.eReadVariable(0x63), Comm.eReadEEPROM(0x3a), Comm.eReadVariable(0x64), Comm.eReadEEPROM(0x3c) });
             Assert.Equal("Scaling factor Ubat=" + ubat, Status);
@@ -113,7 +108,7 @@ namespace WELNOLIO.Tests
             {
                 g.CurrentCell = g[5, 0];
                 g[5, 0].Value = k.ToString();
-                Raise(g, "OnCellValidated", new DataGridViewCellEventArgs(5, 0));
+                AppFixture.Raise(g, "OnCellValidated", new DataGridViewCellEventArgs(5, 0));
             }
             Assert.Equal(new[] { typed, typed }, new[] { Comm.eReadVariable(0x60), Comm.eReadEEPROM(0x34) });
             Assert.Equal("Deviation larger than 20", Status);
@@ -164,7 +159,7 @@ namespace WELNOLIO.Tests
             Volts(1.5, 0.98, 0.102);
             app.Get<ComboBox>("CCMode").SelectedIndex = 1;
             TenSamples();
-            Raise(app.Get<DataGridView>("CalibVars"), "OnCellClick", new DataGridViewCellEventArgs(6, 3));
+            AppFixture.Raise(app.Get<DataGridView>("CalibVars"), "OnCellClick", new DataGridViewCellEventArgs(6, 3));
             Assert.Equal(expected[2] + " Deviation larger than 20 10", Comm.eReadVariable(0x63) + " " + Status + " " + state());
             app.Pump(() => state() == 0, 30000);
         }

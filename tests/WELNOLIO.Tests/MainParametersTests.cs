@@ -142,8 +142,7 @@ namespace WELNOLIO.Tests
             app.Click("readDataToolStripMenuItem");
             Assert.Equal("6", pars[i].Value.Trim());
             DataGridView grid = app.Get<DataGridView>("Pars");
-            typeof(DataGridView).GetMethod("OnCellMouseEnter", BindingFlags.Instance | BindingFlags.NonPublic)
-                .Invoke(grid, new object[] { new DataGridViewCellEventArgs(2, Row("1.08")) });
+            AppFixture.Raise(grid, "OnCellMouseEnter", new DataGridViewCellEventArgs(2, Row("1.08")));
             Assert.Equal("5", grid[2, Row("1.08")].ToolTipText.Trim()); // the old value
 
             DeviceWrite(0x2e, 7, false);

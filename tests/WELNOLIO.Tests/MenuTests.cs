@@ -59,7 +59,7 @@ namespace WELNOLIO.Tests
             app.Pump(() => Status == Form1.Msg.S("M_ONLINE"));
             string history = null;
             V.Answers(f => { history = f.Controls["MsgText"].Text; f.Close(); });
-            V.Raise(app.Get<ToolStripStatusLabel>("StatusText"), "OnDoubleClick", EventArgs.Empty);
+            AppFixture.Raise(app.Get<ToolStripStatusLabel>("StatusText"), "OnDoubleClick", EventArgs.Empty);
             Assert.Contains(Form1.Msg.S("Default_configuration_loaded"), history);
         }
 

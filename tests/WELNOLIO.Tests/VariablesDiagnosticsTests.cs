@@ -16,11 +16,6 @@ namespace WELNOLIO.Tests
 
         internal TThreadingDevice Comm { get { return app.Get<TThreadingDevice>("Comm"); } }
 
-        internal static void Raise(object control, string onEvent, EventArgs e)
-        {
-            control.GetType().GetMethod(onEvent, BindingFlags.Instance | BindingFlags.NonPublic).Invoke(control, new object[] { e });
-        }
-
         /// <summary>Types text into a cell and leaves it for the next row, as the user does.</summary>
         internal static void Edit(DataGridView grid, int col, int row, string text)
         {
@@ -85,7 +80,7 @@ namespace WELNOLIO.Tests
             foreach (int row in new[] { 1, 2 })
             {
                 grid.CurrentCell = grid[1, row];
-                Raise(grid, "OnCellDoubleClick", new DataGridViewCellEventArgs(1, row));
+                AppFixture.Raise(grid, "OnCellDoubleClick", new DataGridViewCellEventArgs(1, row));
             }
             Assert.Equal("i3", app.Get<TextBox>("TBAddress1").Text);
             Assert.Equal("i2", app.Get<TextBox>("TBAddress2").Text);
@@ -155,7 +150,7 @@ namespace WELNOLIO.Tests
             string user = Form1.Msg.S("User") + ":???? ";     // user 1 is not in the table
             Assert.Equal(user + "24:45:28\nPar:1.06=4,000.00\nPar:1.09=100.00\n\n" + user + "23:18:06\nPar:1.04=300.00\n\n", text);
             DataGridView grid = app.Get<DataGridView>("Pars");
-            Raise(grid, "OnCellMouseEnter", new DataGridViewCellEventArgs(2, 5));
+            AppFixture.Raise(grid, "OnCellMouseEnter", new DataGridViewCellEventArgs(2, 5));
             Assert.Equal(user + "24:45:28 4,000.00\n", grid[2, 5].ToolTipText);   // 1.06
         }
 
