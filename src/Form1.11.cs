@@ -89,6 +89,7 @@ namespace WELNOLIO
 
         private void GoOffline()
         {
+            Comm.Online = false;
             TS2.Text = Msg.S("M_OFFLINE");
             invalidateVariables();
             setLocking();

@@ -71,9 +71,9 @@ namespace WELNOLIO
 		public bool Abort { get { return abort; } set { abort = value; } }
 		/// <summary>
 		/// True after a READ_VERSION that answered, false after any exchange the device did not
-		/// answer, and false while the port is closed.
+		/// answer, while the port is closed, and after Form1 went off line.
 		/// </summary>
-		public bool Online { get { return online && protocol.Com.IsOpen; } }
+		public bool Online { get { return online && protocol.Com.IsOpen; } set { online = value; } }
 		public bool Busy { get { lock (sync) return busy; } }
 
 		/// <summary>

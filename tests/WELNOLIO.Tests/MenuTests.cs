@@ -55,6 +55,7 @@ namespace WELNOLIO.Tests
             Assert.Equal(Form1.Msg.S("M_OFFLINE"), Status);
             app.Pump(500);
             Assert.Equal(Form1.Msg.S("M_OFFLINE"), Status);
+            Assert.True(app.Get<ToolStripMenuItem>("ImportEntireBlockStripMenuItem").Enabled);   // off line
             app.Click("TS2");
             app.Pump(() => Status == Form1.Msg.S("M_ONLINE"));
             string history = null;
