@@ -177,7 +177,7 @@ namespace WELNOLIO
 				} catch {
 					OpenConfig.InitialDirectory=sDefaultDirectory;
 					sLogDefaultDirectory=sDefaultDocDir + @"\log";;
-					sMirrorLogDirectory=sLogDefaultDirectory;
+					sMirrorLogDirectory=DirectoryWithSuffix(sLogDefaultDirectory);
 					LoadDataDialog.InitialDirectory=sDefaultDocDir;
 					LicenceDir=sDefaultDirectory;
 				}
