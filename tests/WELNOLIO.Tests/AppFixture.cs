@@ -131,36 +131,44 @@ namespace WELNOLIO.Tests
         }
 
         /// <summary>
-        /// Answers the next modal window (a dialog, message box or file dialog) while the program's
-        /// code waits in it: act gets the window and closes it.
+        /// Answers the next modal windows in turn (a dialog, message box or file dialog) while the
+        /// program's code waits in them: each action gets its window and closes it.
         /// </summary>
-        public static void Answer(Action<Form> act)
+        public static void Answer(params Action<Form>[] acts)
         {
+            int n = 0;
+            Form last = null;
             System.Windows.Forms.Timer t = new System.Windows.Forms.Timer();
             t.Interval = 50;
             t.Tick += (s, e) =>
             {
                 foreach (Form f in Application.OpenForms)
-                    if (f.Modal && f.Visible)
+                    if (f.Modal && f.Visible && f != last)
                     {
-                        t.Stop();
-                        t.Dispose();
-                        act(f);
+                        last = f;
+                        if (++n == acts.Length) t.Dispose();
+                        acts[n - 1](f);
                         return;
                     }
             };
             t.Start();
         }
 
-        /// <summary>Answers the next file dialog with this file name (Mono's dialog).</summary>
-        public static void AnswerFile(string fileName)
+        /// <summary>Answers a file dialog with this file name (Mono's dialog).</summary>
+        public static Action<Form> FileName(string fileName)
         {
-            Answer(f =>
+            return f =>
             {
                 object dialog = f.GetType().GetField("owner", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(f);
                 Field<ComboBox>(dialog, "fileNameComboBox").Text = fileName;
                 Field<Button>(dialog, "openSaveButton").PerformClick();
-            });
+            };
+        }
+
+        /// <summary>Answers the next file dialog with this file name.</summary>
+        public static void AnswerFile(string fileName)
+        {
+            Answer(FileName(fileName));
         }
 
         public static T Field<T>(object o, string name)

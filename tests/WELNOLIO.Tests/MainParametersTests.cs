@@ -202,13 +202,7 @@ namespace WELNOLIO.Tests
         // Answers a file dialog with this name; then() first sets up the answer of the window that follows.
         static void AnswerFile(string file, Action then)
         {
-            AppFixture.Answer(f =>
-            {
-                then();
-                object dialog = f.GetType().GetField("owner", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(f);
-                AppFixture.Field<ComboBox>(dialog, "fileNameComboBox").Text = file;
-                AppFixture.Field<Button>(dialog, "openSaveButton").PerformClick();
-            });
+            AppFixture.Answer(f => { then(); AppFixture.FileName(file)(f); });
         }
 
         void Load(string file) { AppFixture.AnswerFile(file); app.Click("LoadDataMenu"); }

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Windows.Forms;
 using Microsoft.Win32;
 using Xunit;
-using V = WELNOLIO.Tests.VariablesDiagnosticsTests;
 
 namespace WELNOLIO.Tests
 {
@@ -11,8 +10,8 @@ namespace WELNOLIO.Tests
     public class MenuTests : IClassFixture<AppFixture>
     {
         readonly AppFixture app;
-        readonly V ui;
-        public MenuTests(AppFixture f) { app = f; ui = new V(f); }
+        readonly VariablesDiagnosticsTests ui;
+        public MenuTests(AppFixture f) { app = f; ui = new VariablesDiagnosticsTests(f); }
 
         const string Key = "Software\\WELNOLIO\\INISettings";
         string Status { get { return app.Get<ToolStripStatusLabel>("TS2").Text; } }
@@ -21,7 +20,7 @@ namespace WELNOLIO.Tests
         {
             List<Action<Form>> acts = new List<Action<Form>> { f => { set((Options)f); f.DialogResult = DialogResult.OK; } };
             acts.AddRange(then);
-            V.Answers(acts.ToArray());
+            AppFixture.Answer(acts.ToArray());
             app.Click("optionsToolStripMenuItem");
         }
 
@@ -33,10 +32,10 @@ namespace WELNOLIO.Tests
             Assert.Equal("true", app.Get<string>("sPgmCmdLine"));
             List<string> said = new List<string>();
             Action<Form> ask = f => { said.Add(f.Text); f.DialogResult = said.Count > 1 ? DialogResult.No : DialogResult.Cancel; };
-            V.Answers(ask);
+            AppFixture.Answer(ask);
             app.Form.Close();
             Assert.False(app.Form.IsDisposed);        // Cancel keeps the program open
-            V.Answers(ask);
+            AppFixture.Answer(ask);
             app.Form.Close();
             Assert.True(app.Form.IsDisposed);
             Assert.Equal(new[] { Form1.Msg.S("Save_parameters"), Form1.Msg.S("Save_parameters") }, said);
@@ -59,7 +58,7 @@ namespace WELNOLIO.Tests
             app.Click("TS2");
             app.Pump(() => Status == Form1.Msg.S("M_ONLINE"));
             string history = null;
-            V.Answers(f => { history = f.Controls["MsgText"].Text; f.Close(); });
+            AppFixture.Answer(f => { history = f.Controls["MsgText"].Text; f.Close(); });
             AppFixture.Raise(app.Get<ToolStripStatusLabel>("StatusText"), "OnDoubleClick", EventArgs.Empty);
             Assert.Contains(Form1.Msg.S("Default_configuration_loaded"), history);
         }
@@ -83,14 +82,14 @@ namespace WELNOLIO.Tests
         {
             List<string> said = new List<string>();
             Action<Form> note = f => { said.Add(f.Controls["MsgText"].Text); f.Close(); };
-            V.Answers(note);
+            AppFixture.Answer(note);
             app.Click("contentsToolStripMenuItem");
             Assert.EndsWith("Manual.pdf", said[0]);
-            V.Answers(note, note);
+            AppFixture.Answer(note, note);
             app.Click("loadLogFileToolStripMenuItem");
             Assert.EndsWith(".txt", said[2]);
             string title = null;
-            V.Answers(f => { title = f.Text; f.Close(); });
+            AppFixture.Answer(f => { title = f.Text; f.Close(); });
             app.Click("aboutToolStripMenuItem");
             Assert.Contains("WELNOLIO", title);
         }

@@ -25,36 +25,6 @@ namespace WELNOLIO.Tests
             grid.CurrentCell = grid[0, row == 0 ? 1 : 0];
         }
 
-        /// <summary>Answers the next modal windows in turn, one action each.</summary>
-        internal static void Answers(params Action<Form>[] acts)
-        {
-            int n = 0;
-            Form last = null;
-            Timer t = new Timer { Interval = 50 };
-            t.Tick += (s, e) =>
-            {
-                foreach (Form f in Application.OpenForms)
-                    if (f.Modal && f.Visible && f != last)
-                    {
-                        last = f;
-                        if (++n == acts.Length) t.Dispose();
-                        acts[n - 1](f);
-                        return;
-                    }
-            };
-            t.Start();
-        }
-
-        internal static Action<Form> FileName(string name)
-        {
-            return f =>
-            {
-                object dialog = f.GetType().GetField("owner", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(f);
-                AppFixture.Field<ComboBox>(dialog, "fileNameComboBox").Text = name;
-                AppFixture.Field<Button>(dialog, "openSaveButton").PerformClick();
-            };
-        }
-
         internal static readonly Action<Form> Close = f => f.Close(), Yes = f => f.DialogResult = DialogResult.Yes;
 
         internal TData Show(string page, string data)
@@ -158,10 +128,10 @@ namespace WELNOLIO.Tests
         public void ParametersAreLockedToTheUserAndWritesToAnotherLockAreRefused()
         {
             TData pars = Show("Parameters", "DataPars");
-            Answers(f => ((Button)f.Controls["LockButton"]).PerformClick(), Close);   // lock to my ID 7
+            AppFixture.Answer(f => ((Button)f.Controls["LockButton"]).PerformClick(), Close);   // lock to my ID 7
             app.Click("menuUnlockParameters");
             Assert.Equal(7u, Comm.eReadEEPROM(16));
-            Answers(f => ((Button)f.Controls["UnlockButton"]).PerformClick(), Close);
+            AppFixture.Answer(f => ((Button)f.Controls["UnlockButton"]).PerformClick(), Close);
             app.Click("menuUnlockParameters");
             Assert.Equal(0u, Comm.eReadEEPROM(16));
 
@@ -169,7 +139,7 @@ namespace WELNOLIO.Tests
             Comm.eWriteEEPROM(16, 5);
             Comm.eWriteVariable(497, 0);
             string message = null;
-            Answers(Close, f => { message = f.Controls["MsgText"].Text; f.Close(); });
+            AppFixture.Answer(Close, f => { message = f.Controls["MsgText"].Text; f.Close(); });
             app.Click("writeToolStripMenuItem");
             Assert.Equal(Form1.Msg.S("parametersLocked") + "\n\r" + Form1.Msg.S("User") + ":No.:5", message);
             Comm.eWriteVariable(493, 5);              // user 5 lifts the lock
@@ -189,11 +159,11 @@ namespace WELNOLIO.Tests
         public void ErrorCountersAreClearedAndTheParameterLogWithThem()
         {
             ui.Show("DiagnosticsTab", "DataDiag");
-            VariablesDiagnosticsTests.Answers(VariablesDiagnosticsTests.Close);   // "Please restart the controller"
+            AppFixture.Answer(VariablesDiagnosticsTests.Close);   // "Please restart the controller"
             app.Click("clearErrorCountersToolStripMenuItem");
             Assert.Equal(new uint[] { 0, 0, 0xffff }, new[] { ui.Comm.eReadEEPROM(0x104), ui.Comm.eReadEEPROM(0x110), ui.Comm.eReadEEPROM(528) });
             Assert.Equal("0", app.Get<DataGridView>("DiagErrorCountersGrid")[1, 2].Value.ToString().Trim());
-            VariablesDiagnosticsTests.Answers(VariablesDiagnosticsTests.Close);
+            AppFixture.Answer(VariablesDiagnosticsTests.Close);
             app.Click("readParLog");
             Assert.Equal(Form1.Msg.S("Parameter_log_empty"), app.Get<ToolStripStatusLabel>("StatusText").Text);
         }
@@ -204,19 +174,19 @@ namespace WELNOLIO.Tests
             TThreadingDevice comm = ui.Comm;
             ui.Show("DiagnosticsTab", "DataDiag");
             string block = Path.Combine(app.Dir, "dev.b51_142"), import = Path.Combine(app.Dir, "import.b51_142");
-            VariablesDiagnosticsTests.Answers(VariablesDiagnosticsTests.FileName(block));
+            AppFixture.Answer(AppFixture.FileName(block));
             app.Click("readBlockToolStripMenuItem");
             string[] lines = File.ReadAllLines(block);
             Assert.Equal(new[] { "[type]:=10", "$1", "$224", "$4", "$210" }, new[] { lines[0], lines[3 + 0x20], lines[3 + 0x21], lines[3 + 510], lines[3 + 511] });
 
-            VariablesDiagnosticsTests.Answers(f => f.DialogResult = DialogResult.No);
+            AppFixture.Answer(f => f.DialogResult = DialogResult.No);
             app.Click("clearEntireEEPROMToolStripMenuItem");
             Assert.Equal(1234u, comm.eReadEEPROM(510));
-            VariablesDiagnosticsTests.Answers(VariablesDiagnosticsTests.Yes);
+            AppFixture.Answer(VariablesDiagnosticsTests.Yes);
             app.Click("clearEntireEEPROMToolStripMenuItem");
             Assert.Equal(new uint[] { 0, 0 }, new[] { comm.eReadEEPROM(0x20), comm.eReadEEPROM(510) });
 
-            VariablesDiagnosticsTests.Answers(VariablesDiagnosticsTests.FileName(block), f =>
+            AppFixture.Answer(AppFixture.FileName(block), f =>
             {
                 f.Controls["TSerial"].Text = "1235";
                 ((Button)f.Controls["OKButton"]).PerformClick();
@@ -233,7 +203,7 @@ namespace WELNOLIO.Tests
             ToolStripItemCollection ports = app.Get<ToolStripMenuItem>("settingsToolStripMenuItem").DropDownItems;
             ports[0].PerformClick();
             app.Pump(() => app.Get<ToolStripMenuItem>("ImportEntireBlockStripMenuItem").Enabled);
-            VariablesDiagnosticsTests.Answers(VariablesDiagnosticsTests.FileName(import));
+            AppFixture.Answer(AppFixture.FileName(import));
             app.Click("ImportEntireBlockStripMenuItem");
             TData pars = app.Get<TData>("DataPars");
             Assert.Equal("50.00", pars[0].Value.Trim());
