@@ -76,7 +76,7 @@ namespace WELNOLIO
 			// 
 			this.AutoScaleDimensions = new System.Drawing.SizeF(6F, 13F);
 			this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
-			this.ClientSize = new System.Drawing.Size(284, 95);
+			this.ClientSize = new System.Drawing.Size(284, 110);
 			this.ControlBox = false;
 			this.Controls.Add(this.MsgText);
 			this.Controls.Add(this.MBRead);

@@ -25,13 +25,33 @@ namespace WELNOLIO
             {
                 Application.EnableVisualStyles();
                 Application.SetCompatibleTextRenderingDefault(false);
-                Application.Run(new Form1());
+                // Mono throws an exception that leaves an event handler out of Application.Run (one
+                // of a mouse click through Application.ThreadException first); the .NET Framework
+                // shows it and goes on, as this handler and loop do.
+                Application.ThreadException += new ThreadExceptionEventHandler(ShowException);
+                Form1 form = new Form1();
+                while (!form.IsDisposed)
+                {
+                    try
+                    {
+                        Application.Run(form);
+                    }
+                    catch (Exception ex)
+                    {
+                        ShowException(null, new ThreadExceptionEventArgs(ex));
+                    }
+                }
             }
             catch (Exception ex)
             {
-                // Any exception escaping the form ends the application after this message.
+                // Any other exception escaping the form ends the application after this message.
                 MessageBox.Show("Exception " + ex.Message, "WELNOLIO Error");
             }
+        }
+
+        static void ShowException(object sender, ThreadExceptionEventArgs e)
+        {
+            MessageBox.Show("Exception " + e.Exception.Message, "WELNOLIO Error");
         }
     }
 

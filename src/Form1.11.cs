@@ -102,7 +102,10 @@ namespace WELNOLIO
             {
                 int dataType = 0, versionClass = 0, version = 0;
                 cData.GetDataFileVersion(OpenConfig.FileName, ref dataType, ref versionClass, ref version);
-                cData.LoadNewConfig(GetBaseName(OpenConfig.FileName), dataType, versionClass, version, Msg.Lang);
+                // The page asks for its own type (reqType); LoadNewConfig opens the file of that type
+                // by its base name, so a file of another type is refused before the page is cleared.
+                if (dataType != reqType) throw new Exception("Wrong data type");
+                cData.LoadNewConfig(GetBaseName(OpenConfig.FileName), reqType, versionClass, version, Msg.Lang);
                 if (cBS != null) cData.Bind(cBS, Level);
                 Err(Msg.S("Configuration_loaded") + ":" + OpenConfig.FileName);
             }

@@ -839,15 +839,13 @@ namespace WELNOLIO
             }
             int add1 = DataVars.IndexFromName(this.TBAddress1.Text);
             int add2 = DataVars.IndexFromName(this.TBAddress2.Text);
-            // IndexFromName results of 0 are treated as no selection, so the first variable in
-            // DataVars can never be graphed this way.
-            if (add1 == 0 && add2 == 0)
+            if (add1 < 0 && add2 < 0)
             {
                 return;
             }
 
             double val;
-            if (add1 > 0)
+            if (add1 >= 0)
             {
                 val = DataVars[add1].DValue;
                 list1.Add(timeNow, val);
@@ -871,7 +869,7 @@ namespace WELNOLIO
                 }
             }
 
-            if (add2 > 0)
+            if (add2 >= 0)
             {
                 val = DataVars[add2].DValue;
                 list2.Add(timeNow, val);

@@ -926,9 +926,8 @@ namespace WELNOLIO
                             {
                                 error_number = (int)this.Comm.eReadEEPROM(0x1fde);
                             }
-                            // The name index, not the raw code, selects the unit and scaling in
-                            // SetErrorValueLog. A negative index there blanks the value cell.
-                            this.SetErrorValueLog(error_name_idx, destIndex, error_number);
+                            // The error code selects the unit and scaling in SetErrorValueLog.
+                            this.SetErrorValueLog(address, destIndex, error_number);
                         }
                         catch
                         {

@@ -317,13 +317,13 @@ namespace WELNOLIO
             // 
             this.openToolStripMenuItem.Name = "openToolStripMenuItem";
             this.openToolStripMenuItem.Text = "Load configuration...";
-            this.openToolStripMenuItem.Click += new System.EventHandler(this.openToolStripMenuItem_Click);
+            this.openToolStripMenuItem.Click += new EventHandler(this.openToolStripMenuItem_Click);
             // 
             // saveToolStripMenuItem
             // 
             this.saveToolStripMenuItem.Name = "saveToolStripMenuItem";
             this.saveToolStripMenuItem.Text = "Save configuration...";
-            this.saveToolStripMenuItem.Click += new System.EventHandler(this.saveToolStripMenuItem_Click);
+            this.saveToolStripMenuItem.Click += new EventHandler(this.saveToolStripMenuItem_Click);
             // 
             // toolStripSeparator1
             // 
@@ -579,7 +579,7 @@ namespace WELNOLIO
             // 
             this.aboutToolStripMenuItem.Name = "aboutToolStripMenuItem";
             this.aboutToolStripMenuItem.Text = "About...";
-            this.aboutToolStripMenuItem.Click += new System.EventHandler(this.aboutToolStripMenuItem_Click);
+            this.aboutToolStripMenuItem.Click += new EventHandler(this.aboutToolStripMenuItem_Click);
             // 
             // toolStrip1
             // 
@@ -605,7 +605,7 @@ namespace WELNOLIO
             this.LoadConfigButton.Image = global::WELNOLIO.Properties.Resources.loadConfig;
             this.LoadConfigButton.Name = "LoadConfigButton";
             this.LoadConfigButton.Text = "Load configuration";
-            this.LoadConfigButton.Click += new System.EventHandler(this.openToolStripMenuItem_Click);
+            this.LoadConfigButton.Click += new EventHandler(this.openToolStripMenuItem_Click);
             // 
             // SaveConfigButton
             // 
@@ -613,7 +613,7 @@ namespace WELNOLIO
             this.SaveConfigButton.Image = global::WELNOLIO.Properties.Resources.saveIcon1;
             this.SaveConfigButton.Name = "SaveConfigButton";
             this.SaveConfigButton.Text = "Save configuration";
-            this.SaveConfigButton.Click += new System.EventHandler(this.saveToolStripMenuItem_Click);
+            this.SaveConfigButton.Click += new EventHandler(this.saveToolStripMenuItem_Click);
             // 
             // toolStripSeparator2
             // 
@@ -928,7 +928,6 @@ namespace WELNOLIO
             this.Pars.Name = "Pars";
             this.Pars.CellEnter += new DataGridViewCellEventHandler(this.Pars_CellEnter);
             this.Pars.CellMouseEnter += new DataGridViewCellEventHandler(this.Pars_CellMouseEnter);
-            // Mono raises CellValidated of a bound grid before it commits the edited value; CellEndEdit comes after it
             this.Pars.CellEndEdit += new DataGridViewCellEventHandler(this.Pars_CellValidated);
             this.Pars.SelectionChanged += new EventHandler(this.Pars_SelectionChanged);
             this.Pars.UserAddedRow += new DataGridViewRowEventHandler(this.Grid_UserAddedRow);
@@ -1332,7 +1331,7 @@ namespace WELNOLIO
             this.ExportSamples.Name = "ExportSamples";
             this.ExportSamples.Size = new Size(80, 23);
             this.ExportSamples.Text = "Export";
-            this.ExportSamples.Click += new System.EventHandler(this.ExportSamples_Click);
+            this.ExportSamples.Click += new EventHandler(this.ExportSamples_Click);
             // 
             // AutoSave
             // 
@@ -1392,7 +1391,7 @@ namespace WELNOLIO
             this.CalibVars.Size = new Size(900, 160);
             this.CalibVars.CellClick += new DataGridViewCellEventHandler(this.CalibVars_CellClick);
             this.CalibVars.CellContentClick += new DataGridViewCellEventHandler(this.CalibVars_CellContentClick);
-            this.CalibVars.CellValidated += new DataGridViewCellEventHandler(this.CalibVars_CellValidated);
+            this.CalibVars.CellEndEdit += new DataGridViewCellEventHandler(this.CalibVars_CellValidated);
             this.CalibVars.Paint += new PaintEventHandler(this.CalibVars_Paint);
             // 
             // CVarName
@@ -1950,7 +1949,7 @@ namespace WELNOLIO
             this.MainMenuStrip = this.menuStrip1;
             this.Name = "Form1";
             this.Text = "WELNOLIO";
-            this.Load += new System.EventHandler(this.Form1_Load);
+            this.Load += new EventHandler(this.Form1_Load);
             this.FormClosing += new FormClosingEventHandler(this.Form1_FormClosing);
             this.menuStrip1.ResumeLayout(false);
             this.menuStrip1.PerformLayout();

@@ -5,8 +5,7 @@ namespace WELNOLIO
 {
 	/// <summary>
 	/// The options dialog. Form1 fills the controls before ShowDialog and reads them back after
-	/// it; it removes ConfOptions and PasswordOptions below level 1000. PasswordOptions lists the
-	/// users of the user table.
+	/// it; it removes ConfOptions and PasswordOptions below level 1000.
 	/// </summary>
 	public class Options : Form
 	{
@@ -40,7 +39,6 @@ namespace WELNOLIO
 		public TextBox T3;
 		public Label LFileName;
 		public TabPage PasswordOptions;
-		private ListBox UserList;
 		private Button OKButton;
 
 		private System.ComponentModel.IContainer components = null;
@@ -60,8 +58,6 @@ namespace WELNOLIO
 			LLogPath.Text = Form1.Msg.S("Log_path");
 			LTestConfig.Text = Form1.Msg.S("Test_config");
 			LLanguage.Text = Form1.Msg.S("Language");
-			for (int i = 0; i < Form1.pwd.UID.Count; i++)
-				UserList.Items.Add(IDToString(Form1.pwd.UID[i]) + "  " + Form1.pwd.Usn[i]);
 		}
 
 		/// <summary>
@@ -113,7 +109,6 @@ namespace WELNOLIO
 			this.T3 = new TextBox();
 			this.LFileName = new Label();
 			this.PasswordOptions = new TabPage();
-			this.UserList = new ListBox();
 			this.OKButton = new Button();
 			this.OptionsTabControl.SuspendLayout();
 			this.GeneralOptions.SuspendLayout();
@@ -364,16 +359,9 @@ namespace WELNOLIO
 			// 
 			// PasswordOptions
 			// 
-			this.PasswordOptions.Controls.Add(this.UserList);
 			this.PasswordOptions.Name = "PasswordOptions";
 			this.PasswordOptions.TabIndex = 3;
 			this.PasswordOptions.Text = "Users";
-			// 
-			// UserList
-			// 
-			this.UserList.Dock = DockStyle.Fill;
-			this.UserList.Name = "UserList";
-			this.UserList.TabIndex = 0;
 			// 
 			// OKButton
 			// 

@@ -75,6 +75,7 @@ namespace WELNOLIO
             int srtInd, foundInd, s1;
             bool endFile;
             int cntByte;
+            this.Read = false;
 
             try
             {

@@ -6,10 +6,11 @@
    Memory: 65536 RAM variables of 16 bits, and an 8 KB EEPROM image. Both start at 0, are loaded from
    the start file and keep what is written while the stand-in runs (nothing is saved back).
    Start file: plain text, '#' starts a comment, blank lines are ignored; section lines [variables],
-   [eeprom] and [eeprom-bytes]; under them address=value lines, decimal or 0x-hex.
+   [eeprom], [eeprom-bytes] and [parameters]; under them address=value lines, decimal or 0x-hex.
      [variables]     16-bit RAM variable at that variable address
      [eeprom]        16-bit word at that EEPROM byte address: high byte at address, low byte at address+1
      [eeprom-bytes]  one byte at that EEPROM address
+     [parameters]    first=last: the EEPROM byte addresses of the first and the last parameter word
    EEPROM addresses are byte addresses (TProtocol.WriteEEPROM writes a word as two bytes, address and
    address+1), so commands 1, 2, 7, 8 and 9 all see the same big-endian image. Addresses wrap at 8 KB.
 
@@ -38,7 +39,10 @@
    SetLock); it is taken at start and whenever variable 497 (VAR_SET_PARAMETER_CRC) is written, as
    SetLock does after writing the word, so the two byte writes of a new lock word are judged by the
    lock that was in force. Reading variable 493 answers that lock ID, which the program shows as the
-   lock's owner (LockingMessage, the Unlock dialog). */
+   lock's owner (LockingMessage, the Unlock dialog).
+   Parameter CRC: a write of variable 497 also stores the CRC of the parameter words (first to last,
+   each high byte first; CRC-16 with 0xA001 from 0, as TData.CalcCRC) in the word after the last
+   one, when the start file names the parameter area. */
 #include <errno.h>
 #include <poll.h>
 #include <stdio.h>
@@ -51,7 +55,7 @@
 
 static unsigned short var[65536];
 static unsigned char ee[EE_SIZE];
-static unsigned lock_id;
+static unsigned lock_id, par_first, par_last;
 
 static unsigned crc16(const unsigned char *b, int n)
 {
@@ -121,7 +125,7 @@ static void load(const char *name)
 {
 	FILE *f = fopen(name, "r");
 	char line[512];
-	int section = 0, n = 0;  /* 1 variables, 2 eeprom, 3 eeprom-bytes */
+	int section = 0, n = 0;  /* 1 variables, 2 eeprom, 3 eeprom-bytes, 4 parameters */
 	if (!f) { perror(name); exit(2); }
 	while (fgets(line, sizeof line, f))
 	{
@@ -134,6 +138,7 @@ static void load(const char *name)
 		if (!strcmp(s, "[variables]")) { section = 1; continue; }
 		if (!strcmp(s, "[eeprom]")) { section = 2; continue; }
 		if (!strcmp(s, "[eeprom-bytes]")) { section = 3; continue; }
+		if (!strcmp(s, "[parameters]")) { section = 4; continue; }
 		if (!section || !(v = strchr(s, '='))) goto bad;
 		*v++ = 0;
 		long a = strtol(s, &e, (s[0] == '0' && (s[1] == 'x' || s[1] == 'X')) ? 16 : 10);
@@ -143,7 +148,9 @@ static void load(const char *name)
 		if (e == v || *e) goto bad;
 		if (section == 1) var[a] = x & 0xFFFF;
 		else if (section == 2) { ee[a % EE_SIZE] = (x >> 8) & 0xFF; ee[(a + 1) % EE_SIZE] = x & 0xFF; }
-		else ee[a % EE_SIZE] = x & 0xFF;
+		else if (section == 3) ee[a % EE_SIZE] = x & 0xFF;
+		else if (x < a || x + 3 >= EE_SIZE) goto bad;
+		else { par_first = a; par_last = x; }
 		continue;
 	bad:
 		fprintf(stderr, "%s:%d: expected a section line or address=value\n", name, n);
@@ -211,6 +218,12 @@ int main(int argc, char **argv)
 			if (b[1] != 4) break;
 			var[a] = w;
 			if (a == 497) lock_id = ee_word(16);
+			if (a == 497 && par_last)
+			{
+				unsigned c = crc16(ee + par_first, par_last + 2 - par_first);
+				ee[par_last + 2] = c >> 8;
+				ee[par_last + 3] = c & 0xFF;
+			}
 			reply_word(20, var[a]);
 			break;
 		case 5: if (b[1] == 6) samples(a, w); break;

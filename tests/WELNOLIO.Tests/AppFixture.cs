@@ -123,6 +123,17 @@ namespace WELNOLIO.Tests
             return (T)typeof(Form1).GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(Form);
         }
 
+        /// <summary>Types into a cell of a grid and leaves it for the next column, as the user does.</summary>
+        public void Edit(DataGridView grid, int col, int row, string text)
+        {
+            grid.CurrentCell = grid[col, row];
+            Assert.True(grid.BeginEdit(true));
+            grid.EditingControl.Text = text;
+            grid.NotifyCurrentCellDirty(true);
+            grid.CurrentCell = grid[col == 1 ? 0 : 1, row];
+            Pump(200);
+        }
+
         public void Click(string item)
         {
             object o = Get<object>(item);

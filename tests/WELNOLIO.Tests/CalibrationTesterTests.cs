@@ -104,14 +104,18 @@ namespace WELNOLIO.Tests
             mode.SelectedIndex = 0;
             Volts(0.98, 0.98, 0.05);
             uint typed = old[2] + 300;
+            AppFixture.Raise(app.Get<CheckBox>("EnableAutoCalibration"), "OnClick", EventArgs.Empty);   // off: the column takes typing
             foreach (uint k in new[] { typed, typed * 5 / 4 })
-            {
-                g.CurrentCell = g[5, 0];
-                g[5, 0].Value = k.ToString();
-                AppFixture.Raise(g, "OnCellValidated", new DataGridViewCellEventArgs(5, 0));
-            }
+                app.Edit(g, 5, 0, k.ToString());
             Assert.Equal(new[] { typed, typed }, new[] { Comm.eReadVariable(0x60), Comm.eReadEEPROM(0x34) });
             Assert.Equal("Deviation larger than 20", Status);
+
+            // the device stored the parameters' new CRC: the Parameters tab reads them and finds it matching
+            TData pars = app.Get<TData>("DataPars");
+            app.Get<TabControl>("TC").SelectedTab = app.Get<TabPage>("Parameters");
+            app.Pump(() => pars.DataLoaded, 20000);
+            Assert.Equal(pars.CalcCRC(), Comm.eReadEEPROM(0x3e));
+            ShowCalibration();
 
             // offset compensation (bridge off): the LabJack's current averages become the offsets
             TenSamples();

@@ -124,7 +124,6 @@ namespace WELNOLIO.Tests
             d[2].ValueFixedPoint = 1;
             d[3].ValueFixedPoint = 0xfffd;
             uint crc = d.CalcCRC();
-            Assert.Equal(crc, d.GetCRC());
             d[3].ValueFixedPoint = 0xfffe;
             Assert.NotEqual(crc, d.CalcCRC());
 

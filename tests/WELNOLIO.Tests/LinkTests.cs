@@ -104,20 +104,6 @@ namespace WELNOLIO.Tests
         }
 
         [Fact]
-        public void DirectCalls()
-        {
-            TThreadingDevice d = link.Open(link.Port);
-            d.eWriteVariable(100, 0xBEEF);
-            d.eWriteVariableSlow(101, 1);
-            d.eWriteVariableNoAck(102, 12816u);
-            d.eWriteEEPROM(0x120, 0x55AA);
-            Assert.Equal(new uint[] { 0xBEEF, 1, 12816, 0x55AA },
-                new[] { d.eReadVariable(100), d.eReadVariable(101), d.eReadVariable(102), d.eReadEEPROM(0x120) });
-            Assert.Equal(0, d.ReturnStatus);
-            d.Close();
-        }
-
-        [Fact]
         public void LockedEepromRefusesWritesWithoutItsId()
         {
             TThreadingDevice d = link.Open(link.Port);

@@ -32,17 +32,6 @@ namespace WELNOLIO.Tests
             if (page == "Parameters") app.Pump(() => Pars.DataLoaded && app.Get<int>("requestState") == 0, 20000);
         }
 
-        // Types into a cell of a grid and leaves it, as the user does.
-        void Edit(DataGridView grid, int col, int row, string text)
-        {
-            grid.CurrentCell = grid[col, row];
-            Assert.True(grid.BeginEdit(true));
-            grid.EditingControl.Text = text;
-            grid.NotifyCurrentCellDirty(true);
-            grid.CurrentCell = grid[col == 1 ? 0 : 1, row];
-            app.Pump(200);
-        }
-
         int Row(string number)
         {
             DataGridView grid = app.Get<DataGridView>("Pars");
@@ -100,31 +89,24 @@ namespace WELNOLIO.Tests
             TData pars = Pars;
             Assert.Equal("48.00", pars[0].Value.Trim());
             DataGridView grid = app.Get<DataGridView>("Pars");
-            Edit(grid, 2, Row("1.04"), "321");
+            app.Edit(grid, 2, Row("1.04"), "321");
             Comm.WaitUntilFree();
             Assert.Equal(321u, Comm.eReadEEPROM(0x26));
             Assert.Equal(pars.CalcCRC(), Comm.eReadEEPROM(0x3e));
             Assert.EndsWith("*", app.Form.Text);
             Assert.Equal("Max motor current", app.Get<Label>("NameVal").Text); // the details panel follows the cell
-            Edit(grid, 2, Row("1.04"), "900"); // beyond 500: clamped
+            app.Edit(grid, 2, Row("1.04"), "900"); // beyond 500: clamped
             Assert.Contains(S("Value_too_high") + "! 1.04:500", app.Get<List<string>>("ErrLog"));
             Comm.WaitUntilFree();
             Assert.Equal(500u, Comm.eReadEEPROM(0x26));
         }
     
-        // Another tool writes a parameter word and the CRC of the words 0x20..0x3c (CRC-16, high byte first).
+        // Another tool writes a parameter word and, with crc, has the device store the new CRC (variable 497).
         void DeviceWrite(int address, uint value, bool crc)
         {
             Comm.WaitUntilFree();
             Comm.eWriteEEPROM(address, value);
-            uint c = 0;
-            for (int a = 0x20; a <= 0x3c && crc; a += 2)
-                foreach (uint b in new[] { Comm.eReadEEPROM(a) >> 8, Comm.eReadEEPROM(a) & 0xff })
-                {
-                    c ^= b;
-                    for (int k = 0; k < 8; k++) c = (c & 1) != 0 ? c >> 1 ^ 0xA001 : c >> 1;
-                }
-            if (crc) Comm.eWriteEEPROM(0x3e, c);
+            if (crc) Comm.eWriteVariable(497, 0);
         }
 
         // Job 2: a CRC changed on the device asks read / write / offline; Tools > Read data; Write data.
@@ -158,7 +140,7 @@ namespace WELNOLIO.Tests
         {
             Show("Parameters");
             DataGridView grid = app.Get<DataGridView>("Pars");
-            Edit(grid, 5, Row("9.01"), "2000"); // level 1000 edits the level column
+            app.Edit(grid, 5, Row("9.01"), "2000"); // level 1000 edits the level column
             Options(app, o => o.ShowAllParameters.Checked = true);
             Assert.True(grid[2, Row("9.01")].ReadOnly);
             Assert.False(grid[2, Row("9.02")].ReadOnly);
@@ -186,18 +168,11 @@ namespace WELNOLIO.Tests
 
         void Show(string page) { TabControl tc = app.Get<TabControl>("TC"); tc.SelectedTab = tc.TabPages[page]; }
 
-        static void Write(string file, string text)
-        {
-            File.WriteAllBytes(file, Array.ConvertAll(new EncoderDecoder().Encode(text).ToCharArray(), c => (byte)c));
-        }
-
         string WriteA()
         {
-            Write(dir + "a.p51_142", "[type]:=2\n[devver]:=5100\n[ver]:=142\n:1.01;50\n:1.08;7");
+            TestFiles.WriteEncoded(dir + "a.p51_142", "[type]:=2\n[devver]:=5100\n[ver]:=142\n:1.01;50\n:1.08;7");
             return dir + "a.p51_142";
         }
-
-        static string Read(string file) { byte[] b = File.ReadAllBytes(file); return new EncoderDecoder().Decode(b, b.Length); }
 
         // Answers a file dialog with this name; then() first sets up the answer of the window that follows.
         static void AnswerFile(string file, Action then)
@@ -212,11 +187,11 @@ namespace WELNOLIO.Tests
         public void ParameterFilesLoadSaveAndReopen()
         {
             Show("Parameters");
-            Write(dir + "v150.p51_150", "[type]:=2\n[devver]:=5100\n[ver]:=150\n:1.01;50");
+            TestFiles.WriteEncoded(dir + "v150.p51_150", "[type]:=2\n[devver]:=5100\n[ver]:=150\n:1.01;50");
             Load(dir + "v150.p51_150");
             Assert.Contains(S("Error_loading_configuration_Offline_mode"), Errs);
             WriteA();
-            Write(dir + "b.p51_142", "[type]:=2\n[devver]:=5100\n[ver]:=142\n:1.08;3");
+            TestFiles.WriteEncoded(dir + "b.p51_142", "[type]:=2\n[devver]:=5100\n[ver]:=142\n:1.08;3");
             Load(dir + "a.p51_142");
             Assert.Equal("50.00", Value("1.01"));
             Assert.Equal("7", Value("1.08"));
@@ -232,14 +207,14 @@ namespace WELNOLIO.Tests
 
             AppFixture.AnswerFile(dir + "all.p51_142");
             app.Click("SaveDataMenu");
-            Assert.Contains(":1.08;7", Read(dir + "all.p51_142"));
+            Assert.Contains(":1.08;7", TestFiles.ReadDecoded(dir + "all.p51_142"));
             Assert.DoesNotContain("*", app.Form.Text);
             DataGridView grid = app.Get<DataGridView>("Pars");
             grid.ClearSelection();
             grid[2, 0].Selected = grid[2, 7].Selected = true;
             AppFixture.AnswerFile(dir + "sel.p51_142");
             app.Click("contextMenuStripSaveSelectedParameters");
-            string[] sel = Read(dir + "sel.p51_142").Split('\n');
+            string[] sel = TestFiles.ReadDecoded(dir + "sel.p51_142").Split('\n');
             Assert.Equal(5, sel.Length);
             Assert.Contains(sel, l => l.Replace(" ", "") == ":1.08;7");
         }
@@ -249,7 +224,7 @@ namespace WELNOLIO.Tests
         public void EdfFileAsksForTheControllerClass()
         {
             Show("Parameters");
-            Write(dir + "x.edf", "[type]:=2\n[ver]:=142\n#480");
+            TestFiles.WriteEncoded(dir + "x.edf", "[type]:=2\n[ver]:=142\n#480");
             string b4000 = "SAC" + TData.GetDeviceName(4000, 0);
             AnswerFile(dir + "x.edf", () => AppFixture.Answer(f => { foreach (Control c in f.Controls) if (c.Text == b4000) ((Button)c).PerformClick(); }));
             app.Click("LoadDataMenu");
@@ -307,8 +282,13 @@ namespace WELNOLIO.Tests
             Assert.Equal(8, main.Count);
             AppFixture.AnswerFile(dir + "cfg.cm51_142");
             app.Click("SaveConfigButton");
-            AppFixture.AnswerFile(Path.GetDirectoryName(typeof(Form1).Assembly.Location) + "/Default.cm51_142");
+            string shipped = Path.GetDirectoryName(typeof(Form1).Assembly.Location) + "/Default.c";
+            AppFixture.AnswerFile(shipped + "m51_142");
             app.Click("openToolStripMenuItem");
+            Assert.Equal(9, main.Count);
+            AppFixture.AnswerFile(shipped + "p51_142");        // the parameters' configuration: refused on Main
+            app.Click("openToolStripMenuItem");
+            Assert.StartsWith(S("Configuration_not_loaded"), app.Get<ToolStripStatusLabel>("StatusText").Text);
             Assert.Equal(9, main.Count);
             AppFixture.AnswerFile(dir + "cfg.cm51_142");
             app.Click("LoadConfigButton");

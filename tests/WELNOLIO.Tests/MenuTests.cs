@@ -1,5 +1,8 @@
 using System;
 using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Reflection;
 using System.Windows.Forms;
 using Microsoft.Win32;
 using Xunit;
@@ -71,10 +74,22 @@ namespace WELNOLIO.Tests
             Assert.Equal(12816u, ui.Comm.eReadVariable(494));
             app.Pump(() => Status == Form1.Msg.S("M_ONLINE"));
 
-            Options(o => o.PgmCmdLine.Text = "true");
-            app.Click("programmToolStripMenuItem");
-            Assert.True(ui.Comm.Protocol.Com.IsOpen);
-            app.Pump(() => ui.Comm.eReadVariable(511) == 142);
+            // the programmer (a script that leaves a file) runs with the port closed
+            string script = Path.Combine(app.Dir, "program.sh"), ran = script + ".ran";
+            File.WriteAllText(script, "#!/bin/sh\nsleep 1\necho ran > " + ran + "\n");
+            Process.Start("chmod", "+x " + script).WaitForExit();
+            Options(o => o.PgmCmdLine.Text = script);
+            List<bool> open = new List<bool>();
+            using (Timer watch = new Timer { Interval = 100 })
+            {
+                watch.Tick += (s, e) => { if (!File.Exists(ran)) open.Add(ui.Comm.Protocol.Com.IsOpen); };
+                watch.Start();
+                app.Click("programmToolStripMenuItem");
+            }
+            Assert.True(File.Exists(ran));
+            Assert.NotEmpty(open);
+            Assert.DoesNotContain(true, open);
+            app.Pump(() => Status == Form1.Msg.S("M_ONLINE") && ui.Comm.eReadVariable(511) == 142);
         }
 
         [Fact]
@@ -92,6 +107,44 @@ namespace WELNOLIO.Tests
             AppFixture.Answer(f => { title = f.Text; f.Close(); });
             app.Click("aboutToolStripMenuItem");
             Assert.Contains("WELNOLIO", title);
+        }
+    }
+
+    /// <summary>The program as Program.Main runs it, on the stand-in of a fixture whose own Form1 is closed.</summary>
+    public class ProgramMainTests : IClassFixture<AppFixture>
+    {
+        readonly AppFixture app;
+        public ProgramMainTests(AppFixture f) { app = f; }
+
+        [Fact]
+        public void AnExceptionLeavingAHandlerIsShownAndTheProgramGoesOn()
+        {
+            app.Form.Close();
+            string block = Path.Combine(app.Dir, "short.b51_142");
+            File.WriteAllText(block, "[type]:=10\n[devver]:=5100\n[ver]:=142\n$1\n$2");
+            string said = null;
+            bool goesOn = false;
+            Timer start = new Timer { Interval = 100 }, end = new Timer { Interval = 500 };
+            start.Tick += (s, e) =>
+            {
+                foreach (Form f in Application.OpenForms)
+                    if (f is Form1 && f.Visible)
+                    {
+                        app.Form = (Form1)f;
+                        app.Get<TabControl>("TC").SelectedTab = app.Get<TabPage>("DiagnosticsTab");
+                        if (!app.Get<ToolStripMenuItem>("writeBlockToolStripMenuItem").Enabled) return;   // on line
+                        start.Stop();
+                        AppFixture.Answer(AppFixture.FileName(block), box => { said = box.Text; box.Close(); end.Start(); });
+                        app.Click("writeBlockToolStripMenuItem");   // a block of the wrong size: TBlock throws
+                        return;
+                    }
+            };
+            end.Tick += (s, e) => { end.Stop(); goesOn = app.Get<TThreadingDevice>("Comm").Online; app.Form.Close(); };
+            start.Start();
+            try { typeof(Form1).Assembly.GetType("WELNOLIO.Program").GetMethod("Main", BindingFlags.Static | BindingFlags.NonPublic).Invoke(null, null); }
+            finally { start.Dispose(); end.Dispose(); }
+            Assert.Equal("WELNOLIO Error", said);
+            Assert.True(goesOn);
         }
     }
 }

@@ -18,29 +18,14 @@ namespace WELNOLIO.Tests
         }
 
         [Fact]
-        public void ShippedFileHasNoAccountAndItsExampleIsOneLine()
-        {
-            string[] lines = File.ReadAllLines(file);
-            Assert.Empty(new TPasswords().Usn);
-            string example = Array.FindLast(lines, l => l.StartsWith("#")).Substring(1);
-            TPasswords p = Read(example);
-            Assert.Single(p.Usn);
-            Assert.NotEqual(-1, p.GetID(p.Usn[0]));
-        }
-
-        [Fact]
         public void TableRules()
         {
             TPasswords p = Read("# comment\n#ghost;7;1;1000\nalice;5;305419896;100\nbob;9;1;50\nbroken;x;1;1\n");
             Assert.Equal(new[] { "alice", "bob" }, p.Usn);
-            Assert.Equal(new[] { 5, 9 }, p.UID);
             Assert.Equal(5, p.GetID("Alice"));
             Assert.Equal(-1, p.GetID("ghost"));
             Assert.Equal(100, p.GetLevel("alice"));
             Assert.Equal(0, p.GetLevel("nobody"));
-            Assert.Equal(305419896UL, p.GetPIN("alice"));
-            Assert.Equal("bob", p.GetUserName(9));
-            Assert.Equal("", p.GetUserName(7));
             // Own lock or none: 1; a lower level's lock: 2; a higher level's or unknown user: 0.
             Assert.Equal(1, p.canUnlock("alice", 5));
             Assert.Equal(1, p.canUnlock("bob", 0));

@@ -16,15 +16,6 @@ namespace WELNOLIO.Tests
 
         internal TThreadingDevice Comm { get { return app.Get<TThreadingDevice>("Comm"); } }
 
-        /// <summary>Types text into a cell and leaves it for the next row, as the user does.</summary>
-        internal static void Edit(DataGridView grid, int col, int row, string text)
-        {
-            grid.CurrentCell = grid[col, row];
-            grid.BeginEdit(true);
-            grid.EditingControl.Text = text;
-            grid.CurrentCell = grid[0, row == 0 ? 1 : 0];
-        }
-
         internal static readonly Action<Form> Close = f => f.Close(), Yes = f => f.DialogResult = DialogResult.Yes;
 
         internal TData Show(string page, string data)
@@ -42,18 +33,18 @@ namespace WELNOLIO.Tests
             DataGridView grid = app.Get<DataGridView>("VVars");
             Comm.eWriteVariable(0x20, 123);
             app.Pump(() => vars[0].Value.Trim() == "12.30");
-            Edit(grid, 2, 7, "5");                    // 3.08 OpMode
+            app.Edit(grid, 2, 7, "5");                    // 3.08 OpMode
             Assert.Equal(5u, Comm.eReadVariable(0x2a));
 
-            // trigger Stop: a double-click charts the variable and the one clicked before
+            // trigger Stop: a double-click charts the variable and the one clicked before, the first one too
             string csv = Path.Combine(app.Dir, "auto.csv");
-            foreach (int row in new[] { 1, 2 })
+            foreach (int row in new[] { 2, 0 })
             {
                 grid.CurrentCell = grid[1, row];
                 AppFixture.Raise(grid, "OnCellDoubleClick", new DataGridViewCellEventArgs(1, row));
             }
-            Assert.Equal("i3", app.Get<TextBox>("TBAddress1").Text);
-            Assert.Equal("i2", app.Get<TextBox>("TBAddress2").Text);
+            Assert.Equal("i1", app.Get<TextBox>("TBAddress1").Text);
+            Assert.Equal("i3", app.Get<TextBox>("TBAddress2").Text);
             AppFixture.AnswerFile(csv);
             app.Get<CheckBox>("AutoSave").Checked = true;
             PointPairList list1 = app.Get<PointPairList>("list1"), list2 = app.Get<PointPairList>("list2");
@@ -104,8 +95,8 @@ namespace WELNOLIO.Tests
             Show("DiagnosticsTab", "DataDiag");
             DataGridView main = app.Get<DataGridView>("DiagnosticsMainSet"), log = app.Get<DataGridView>("DiagErrorLogGrid");
             Assert.Equal(new[] { "1.42 Rev:215", "100:00:00", "2" }, new[] { main[1, 1].Value, main[1, 3].Value, app.Get<DataGridView>("DiagErrorCountersGrid")[1, 2].Value.ToString().Trim() });
-            Assert.Equal(new object[] { "Controller overtemperature", "90:00:20", "137", "85.0 V" }, new[] { log[0, 0].Value, log[2, 0].Value, log[3, 0].Value, log[4, 0].Value });
-            Edit(main, 1, 2, "70000");                // starts: low and high word
+            Assert.Equal(new object[] { "Controller overtemperature", "90:00:20", "137", "850.0", "34.8 V" }, new[] { log[0, 0].Value, log[2, 0].Value, log[3, 0].Value, log[4, 0].Value, log[4, 1].Value });
+            app.Edit(main, 1, 2, "70000");                // starts: low and high word
             Assert.Equal(new uint[] { 0x1170, 1 }, new[] { Comm.eReadEEPROM(0x110), Comm.eReadEEPROM(0x112) });
             Assert.Equal("70000", main[1, 2].Value);
         }
@@ -203,9 +194,13 @@ namespace WELNOLIO.Tests
             ToolStripItemCollection ports = app.Get<ToolStripMenuItem>("settingsToolStripMenuItem").DropDownItems;
             ports[0].PerformClick();
             app.Pump(() => app.Get<ToolStripMenuItem>("ImportEntireBlockStripMenuItem").Enabled);
+            TData pars = app.Get<TData>("DataPars");
+            File.WriteAllText(Path.Combine(app.Dir, "short.b51_142"), string.Join("\n", lines, 0, 3 + 0x22));
+            AppFixture.Answer(AppFixture.FileName(Path.Combine(app.Dir, "short.b51_142")));
+            app.Click("ImportEntireBlockStripMenuItem");   // too short: nothing of it is imported
+            Assert.Equal("?", pars[0].Value.Trim());
             AppFixture.Answer(AppFixture.FileName(import));
             app.Click("ImportEntireBlockStripMenuItem");
-            TData pars = app.Get<TData>("DataPars");
             Assert.Equal("50.00", pars[0].Value.Trim());
             Assert.Equal("153", app.Get<DataGridView>("DiagnosticsMainSet")[1, 2].Value);
             ports[1].PerformClick();
