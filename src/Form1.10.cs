@@ -25,9 +25,9 @@ namespace WELNOLIO
             {
                 Application.EnableVisualStyles();
                 Application.SetCompatibleTextRenderingDefault(false);
-                // Mono throws an exception that leaves an event handler out of Application.Run (one
-                // of a mouse click through Application.ThreadException first); the .NET Framework
-                // shows it and goes on, as this handler and loop do.
+                // An exception that leaves an event handler is shown and the program goes on, as
+                // under the .NET Framework. Mono raises ThreadException for some (a mouse click) and
+                // throws the others (keys, timers) out of Application.Run, which then runs again.
                 Application.ThreadException += new ThreadExceptionEventHandler(ShowException);
                 Form1 form = new Form1();
                 while (!form.IsDisposed)
