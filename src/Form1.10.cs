@@ -367,13 +367,15 @@ namespace WELNOLIO
                     // and the start flag follow the supply state.
                     int port = DataConf[idx].offset_fixedpoint;
                     int value = (int)(DataConf[idx].scaling_factor);
+                    // A failed switch has been logged by StartOff or StartOn and stops the
+                    // run, as a failed digital write below does.
                     if ((port == 2) && (value == 0))//power supply off
                     {
-                        StartOff();
+                        if (!StartOff()) { Stop(); return false; }
                     }
                     else if ((port == 2) && (value == 1))//power supply on
                     {
-                        StartOn();
+                        if (!StartOn()) { Stop(); return false; }
 
                     }
                     else
@@ -511,8 +513,8 @@ namespace WELNOLIO
                     rez = DataConf[idx].Name;
                     rez += " " + DataConf[idx].Unit;
                     
-                    // Unlike the other checks a mismatch sets the jump target but still falls
-                    // through to the 0.01 increment, so execution continues at Level + 0.01.
+                    // A mismatch sets the jump target and, like the other checks, returns below
+                    // without the 0.01 increment, so execution continues at Level.
                     if (valbit != rbitmask) {
                         sequence = DataConf[idx].Level;
                         rez += "= " + valbit.ToString("0")+" ( mask "+DataConf[idx].Min +"="+ DataConf[idx].Max+")";
@@ -524,6 +526,7 @@ namespace WELNOLIO
                     if ((DataConf[idx].address & 1) == 1) SeqLog.LogMsg(rez);
        
                     if (ValueChangedEvent != null) ValueChangedEvent(idx, valbit, (valbit == rbitmask));
+                    if (valbit != rbitmask) return true;
               }
                 
                 if (DataConf[idx].type == TVariable.par_type.UNSIGNED_FLOAT)

@@ -143,7 +143,7 @@ namespace WELNOLIO
                     DataCVars[index].Value = CTB1.Text;
                     CTB1.Text = "?";
                     setValue = DataCVars[index].ValueFixedPoint;
-                    Comm.eWriteVariable(VAR_ISDQREF_RE, (uint)setValue);
+                    Comm.eWriteVariable(VAR_ISDQREF_RE, (uint)(int)setValue);
                     Comm.eWriteVariable(VAR_ISDQREF_IM, 0);
                     readBack = Comm.eReadVariable(VAR_ISDQREF_RE);
                     DataCVars[index].Valid = true;
@@ -157,7 +157,7 @@ namespace WELNOLIO
                     DataCVars[index].Value = CTB2.Text;
                     CTB2.Text = "?";
                     setValue = DataCVars[index].ValueFixedPoint;
-                    Comm.eWriteVariable(VAR_THETA, (uint)setValue);
+                    Comm.eWriteVariable(VAR_THETA, (uint)(int)setValue);
                     readBack = Comm.eReadVariable(VAR_THETA);
                     DataCVars[index].Valid = true;
                     DataCVars[index].ValueFixedPoint = (int)readBack;
@@ -170,7 +170,7 @@ namespace WELNOLIO
                     DataCVars[index].Value = CTB2.Text;
                     CTB2.Text = "?";
                     setValue = DataCVars[index].ValueFixedPoint;
-                    Comm.eWriteVariable(VAR_WE, (uint)setValue);
+                    Comm.eWriteVariable(VAR_WE, (uint)(int)setValue);
                     readBack = Comm.eReadVariable(VAR_WE);
                     DataCVars[index].Valid = true;
                     DataCVars[index].ValueFixedPoint = (int)readBack;
@@ -183,7 +183,7 @@ namespace WELNOLIO
                     DataCVars[index].Value = CTB1.Text;
                     CTB1.Text = "?";
                     setValue = DataCVars[index].ValueFixedPoint;
-                    Comm.eWriteVariable(VAR_USDQ_RE, (uint)setValue);
+                    Comm.eWriteVariable(VAR_USDQ_RE, (uint)(int)setValue);
                     Comm.eWriteVariable(10, 0);
                     readBack = Comm.eReadVariable(VAR_USDQ_RE);
                     DataCVars[index].Valid = true;
@@ -408,9 +408,6 @@ namespace WELNOLIO
 
             if (e.ColumnIndex == 6 || e.ColumnIndex == 7)
             {
-                // The polling timer is paused so that sampling does not interleave with the
-                // calibration writes.
-                timer1.Enabled = false;
                 uint mode = Comm.eReadVariable(42);
                 // Calibration from the grid is allowed only in mode 210 with the bridge switched
                 // on.
@@ -419,7 +416,6 @@ namespace WELNOLIO
                     string message = "Operation mode not I/angle";
                     Err(message);
                     LogErr(message);
-                    timer1.Enabled = true;
                     return;
                 }
 
@@ -429,10 +425,12 @@ namespace WELNOLIO
                     string message = "Bridge must be on";
                     Err(message);
                     LogErr(message);
-                    timer1.Enabled = true;
                     return;
                 }
 
+                // The polling timer is paused so that sampling does not interleave with the
+                // calibration writes; a failed read above leaves it running.
+                timer1.Enabled = false;
                 if (e.RowIndex == 0)
                     CalibrateValue("i1", "i1m", "ki1", "pki1", 0, impact);
                 if (e.RowIndex == 1)
@@ -550,7 +548,7 @@ namespace WELNOLIO
                 if (kIndex < 0)
                 {
                     calibrationState = 10;
-                    message = Msg.S("Calibration_index ") + sName + " " + Msg.S(" not_found");
+                    message = Msg.S("Calibration_index") + " " + sName + " " + Msg.S("not_found");
                     Err(message);
                     LogErr(message);
                     return;
@@ -560,7 +558,7 @@ namespace WELNOLIO
                 if (kParIndex < 0)
                 {
                     calibrationState = 10;
-                    message = Msg.S("Calibration_index ") + skParName + " " + Msg.S(" not_found");
+                    message = Msg.S("Calibration_index") + " " + skParName + " " + Msg.S("not_found");
                     Err(message);
                     LogErr(message);
                     return;
@@ -850,8 +848,8 @@ namespace WELNOLIO
             if (index >= 0)
                 return DataCVars[index].Offset;
 
-            // A missing entry jumps to state 12, which finishes the sequence.
-            calibrationState = 12;
+            // A missing entry sets state 11, which the step's increment turns into 12, the finish.
+            calibrationState = 11;
             return null;
         }
 
@@ -871,7 +869,7 @@ namespace WELNOLIO
                 InvalidateAverageValues();
             }
             else
-                calibrationState = 12;
+                calibrationState = 11;
         }
 
         private void AutoCalibrateCheckResults(int offset)
@@ -889,14 +887,15 @@ namespace WELNOLIO
                 InvalidateAverageValues();
             }
             else
-                calibrationState = 12;
+                calibrationState = 11;
         }
 
         /// <summary>
         /// This is called repeatedly, and each call advances at most one step. Even states from 4
         /// to 10 calibrate once enough samples exist. The odd states that follow check the result
         /// with fresh samples and set the next angle. State 10 is also set by errors, so a failure
-        /// resumes at the last current step rather than stopping.
+        /// resumes at the last current step rather than stopping; the final check (state 11)
+        /// finishes the run whatever it found.
         /// </summary>
         private void AutoCalibrationStateMachine()
         {
@@ -1045,6 +1044,9 @@ namespace WELNOLIO
                     if (Measured(3))
                     {
                         AutoCalibrateCheckResults(3);
+                        // A failed final check has set state 10; the run still goes on to the
+                        // finish, as repeating the check would never end.
+                        calibrationState = 11;
                         PBarTimer.SetValue(calibrationState++);
                     }
                     break;

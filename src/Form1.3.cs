@@ -447,8 +447,7 @@ namespace WELNOLIO
                 }
                 else
                 {
-                    // After an error, the code below still runs in the same tick. When the counts
-                    // happen to match, the partial results are applied anyway.
+                    // After an error no result is applied, even when the counts match.
                     if (Comm.ReturnStatus != 0)
                     {
                         Err(Msg.S("Error") + ":" + Comm.LastException.Message);
@@ -456,6 +455,7 @@ namespace WELNOLIO
 
                         requestState = 0;
                         if (PBarTimer != null) PBarTimer.Close();
+                        break;
                     }
 
                     if (Comm.Results.Count != Comm.Requests.Count)
@@ -620,9 +620,9 @@ namespace WELNOLIO
                                         }
                                         sw.Close();
                                     }
-                                    catch
+                                    catch (Exception ex)
                                     {
-
+                                        Err(ex.Message);
                                     }
                                 }
                                 catch (Exception ex)
@@ -797,8 +797,9 @@ namespace WELNOLIO
                                 UpdateGraph(timeScale);
                             }
                         }
-                        catch (Exception)
+                        catch (Exception ex)
                         {
+                            Err(ex.Message);
                         }
 
                     }
@@ -1060,6 +1061,7 @@ namespace WELNOLIO
         sTestConfig = opt.TTestConfig.Text;
 
         Comm.DoubleCheckParameters = opt.DoubleCheckParameters.Checked;
+        opt.Dispose();
 
         setLocking();
 
@@ -1128,7 +1130,7 @@ namespace WELNOLIO
             }
 
             // Show Progress bar
-            ShowPBar(Msg.S("Reading_data"), DPageCount);
+            ShowPBar(Msg.S("Reading_data"), j);
 
             // set command
             Comm.Command = TThreadingDevice.commands.READ_EEPROM;
@@ -1139,7 +1141,8 @@ namespace WELNOLIO
             if (Comm.ReturnStatus == 0)
             {
                 j = 0;
-                for (int i = 0; i < DataPars.Count; i++)
+                // A short reply fills only the rows it has results for.
+                for (int i = 0; i < DataPars.Count && j < Comm.Results.Count; i++)
                 {
                     if (DataPars[i].Type != varTypes.Lable) // Lable
                     {
@@ -1198,7 +1201,7 @@ namespace WELNOLIO
         if (this.TC.SelectedTab == this.DiagnosticsTab)
         {
             // Clearing DataLoaded makes the next timer cycle read the diagnostics again.
-            DPage.DataLoaded = false;
+            DataDiag.DataLoaded = false;
         }
 
     }

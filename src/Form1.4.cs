@@ -37,6 +37,8 @@ namespace WELNOLIO
             {
                 StatusText.Text = Msg.S(ex.Message);
                 Err(Msg.S("Load_parameters") + " "+ StatusText.Text);
+                if (DPage != null)
+                    DPage.LimitValue(true);
                 return;
             }
             // A version pair of 0/0 means no configuration has been loaded yet; otherwise a file
@@ -229,6 +231,7 @@ namespace WELNOLIO
             catch (Exception ex)
             {
                 LogErr(Msg.S("Error_reading_data"));
+                timer1.Enabled = true;
                 return;
             }
             // A different serial number means another controller is now connected; going online
@@ -255,6 +258,7 @@ namespace WELNOLIO
             catch (Exception ex)
             {
                 LogErr(Msg.S("Error_reading_data"));
+                timer1.Enabled = true;
                 return;
             }
             // A non-zero lock word is reported to the user only on firmware with version at least
@@ -720,7 +724,7 @@ namespace WELNOLIO
             
             if (zg1Ymax.Text != "")
             {
-                zg1.GraphPane.YAxis.Scale.Max = Convert.ToDouble(zg1Ymax.Text);
+                zg1.GraphPane.YAxis.Scale.Max = ToDouble(zg1Ymax.Text);
                 zg1.GraphPane.YAxis.Scale.MaxAuto = false;
             }
             else
@@ -730,7 +734,7 @@ namespace WELNOLIO
             
             if (zg1Ymin.Text != "")
             {
-                zg1.GraphPane.YAxis.Scale.Min = Convert.ToDouble(zg1Ymin.Text);
+                zg1.GraphPane.YAxis.Scale.Min = ToDouble(zg1Ymin.Text);
                 zg1.GraphPane.YAxis.Scale.MinAuto = false;
             }
             else zg1.GraphPane.YAxis.Scale.MinAuto = true;
@@ -895,6 +899,7 @@ namespace WELNOLIO
                 catch (Exception ex)
                 {
                     LogErr(Msg.S("Error_reading_data"));
+                    timer1.Enabled = true;
                     return;
                 }
                 String User = Msg.S("User") + " " + UserName + " SN:" + resp.ToString("0");
@@ -932,7 +937,7 @@ namespace WELNOLIO
                 else
                 {
                     Err(Msg.S("Data_written"));
-                    LogWithTimeErr(Msg.S("Data_written") + " " + LoadBlock.FileName + " " + User);
+                    LogWithTimeMsg(Msg.S("Data_written") + " " + LoadBlock.FileName + " " + User);
 
                     // write serial number
                     MsgBoxSerial box = new MsgBoxSerial();

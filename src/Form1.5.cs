@@ -404,7 +404,8 @@ namespace WELNOLIO
                         this.cData[index - 1] = this.cData[index];
                         this.cData[index] = t;
                         this.cData.Bind(this.cBS, this.Level);
-                        this.cDataGridView.CurrentCell = this.cDataGridView[0, idx - 1];
+                        // An entry hidden above the first row leaves the cursor on that row.
+                        this.cDataGridView.CurrentCell = this.cDataGridView[0, Math.Max(idx - 1, 0)];
                     }
                 }
             }
@@ -439,8 +440,9 @@ namespace WELNOLIO
         }
 
         /// <summary>
-        /// Every fully selected row is removed first, then the row of one remaining selected cell.
-        /// Rows are deselected before removal so the loop advances.
+        /// Every fully selected row is removed first, the lowest in the grid first, so that the
+        /// rows still to come map to the same entries; then the row of one remaining selected
+        /// cell. Rows are deselected before removal so the loop advances.
         /// </summary>
         private void DataDelete_Click(object sender, EventArgs e)
         {
@@ -456,6 +458,7 @@ namespace WELNOLIO
                     while (this.cDataGridView.SelectedRows.Count > 0)
                     {
                         r = this.cDataGridView.SelectedRows[0].Index;
+                        foreach (DataGridViewRow row in this.cDataGridView.SelectedRows) r = Math.Max(r, row.Index);
                         this.cDataGridView.Rows[r].Selected = false;
                         try
                         {
@@ -519,7 +522,7 @@ namespace WELNOLIO
                         this.cData[index + 1] = this.cData[index];
                         this.cData[index] = t;
                         this.cData.Bind(this.cBS, this.Level);
-                        this.cDataGridView.CurrentCell = this.cDataGridView[0, idx + 1];
+                        this.cDataGridView.CurrentCell = this.cDataGridView[0, Math.Min(idx + 1, this.cDataGridView.RowCount - 1)];
                     }
                 }
             }
@@ -679,7 +682,7 @@ namespace WELNOLIO
         /// </summary>
         private void SetErrorValueLog(int errNo, int lineIdx, int value)
         {
-            uint absValue = 0;
+            uint absValue = (uint)value;
             int valueIdx = -1;
             double scalingFactor = 1.0;
             string prefix = "";
@@ -800,7 +803,7 @@ namespace WELNOLIO
                         // The raw value is divided by the scaling factor of the matching measured
                         // variable. For example, 2300 with a factor of 10 and unit " V" shows
                         // "230.0 V".
-                        this.DiagErrorLogGrid[4, lineIdx].Value = prefix + (((double)value) / scalingFactor).ToString("##0.0") + suffix;
+                        this.DiagErrorLogGrid[4, lineIdx].Value = prefix + (((double)absValue) / scalingFactor).ToString("##0.0") + suffix;
                     }
                 }
             }
@@ -823,7 +826,7 @@ namespace WELNOLIO
             idx = this.DataDiag.IndexFromNumber(50.0 + j);
             if (idx < 0)
             {
-                this.DiagErrorLogGrid[0, destIndex].Value = "";
+                this.parameterGrid[0, destIndex].Value = "";
                 this.Err(Msg.S("Diagnostics_missing PIN config"));
             }
             else if (!this.DataDiag[idx].Valid)
@@ -1188,6 +1191,7 @@ namespace WELNOLIO
             catch (Exception exception)
             {
                 this.LogErr(Msg.S(exception.Message));
+                this.timer1.Enabled = true;
                 return;
             }
             user = Msg.S("User") + " " + this.UserName + " SN:" + serial.ToString("0");

@@ -128,10 +128,15 @@ namespace WELNOLIO
                         if (dataIndex1 >= 0 && dataIndex2 > 0)
                         {
                             // Splits the 32-bit count into two 16-bit words; for example 70000
-                            // (0x11170) gives LO = 0x1170 (4464) and HI = 0x0001. Convert.ToUInt32
-                            // throws on negative or non-numeric input, and nothing here catches
-                            // it.
-                            UInt32 num = Convert.ToUInt32(DiagnosticsMainSet[1, 2].Value);
+                            // (0x11170) gives LO = 0x1170 (4464) and HI = 0x0001. Negative or
+                            // non-numeric input is refused, and the page shows the stored count
+                            // again.
+                            UInt32 num;
+                            if (!UInt32.TryParse(Convert.ToString(DiagnosticsMainSet[1, 2].Value), out num))
+                            {
+                                Err(Msg.S("Number_of_starts") + " " + Msg.S("out_of_range"));
+                                break;
+                            }
                             DataDiag[dataIndex1].ValueFixedPoint = (int)(num & 0xffff);
                             // The shift binds tighter than the mask, so this is (num >> 16) &
                             // 0xffff.
@@ -318,13 +323,13 @@ namespace WELNOLIO
             try
             {
                 // The serial number is read before anything is cleared, so the log entry still
-                // names the device. If the read fails, nothing is cleared and the method returns
-                // with timer1 still disabled.
+                // names the device. If the read fails, nothing is cleared and polling goes on.
                 sn = (int)Comm.eReadEEPROM(EE_SERIAL_NUMBER);
             }
             catch (Exception er)
             {
                 LogErr(Msg.S(er.Message));
+                timer1.Enabled = true;
                 return;
             }
 
@@ -678,7 +683,7 @@ namespace WELNOLIO
                 Seq.Stop();
                 TesterStart.Text = Msg.S("Start");
                 Seq.ValueChangedEvent -= SequencerValueChanged;
-                Seq.Msg.S("User aborted test");
+                Err(Seq.Msg.S("User aborted test"));
             }
             else
             {
@@ -702,7 +707,7 @@ namespace WELNOLIO
                 }
                 else
                 {
-                    Seq.Msg.S("Device offline - Serial number zero");
+                    Err(Seq.Msg.S("Device offline - Serial number zero"));
                 }
             }
 
@@ -734,7 +739,11 @@ namespace WELNOLIO
                     }
                 }
             }
-            catch { }
+            catch
+            {
+                // A step that threw leaves polling and the sequencer running.
+                timer1.Enabled = true;
+            }
         }
 
         public void SACStart_Click(object sender, EventArgs e)
@@ -879,9 +888,10 @@ namespace WELNOLIO
 
             process.StartInfo.FileName = sPgmCmdLine;
             process.StartInfo.Arguments = "";
+            bool started = false;
             try
             {
-                process.Start();
+                started = process.Start();
             }
 
             catch (Exception ex)
@@ -890,8 +900,8 @@ namespace WELNOLIO
             }
 
             // Pumps messages while waiting, so the UI keeps responding until the process ends. If
-            // Start failed, HasExited throws, and nothing here catches it.
-            while (!process.HasExited)
+            // Start failed, there is nothing to wait for.
+            while (started && !process.HasExited)
             {
                 Application.DoEvents();
                 Thread.Sleep(50);

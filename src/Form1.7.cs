@@ -395,6 +395,7 @@ namespace WELNOLIO
                 else
                 {
                     Err("Conversion is possible for SAC4 only from version 1.36 and 1.39 and 1.39,1.40 to 1.41");
+                    return;
                 }
                 setLocking();
             }
@@ -602,6 +603,7 @@ namespace WELNOLIO
                 else
                 {
                     Err("Conversion is possible for SAC40 only from version 1.37, 1.39 and 1.40");
+                    return;
                 }
             }
             else if (TData.GetDeviceName(cData.versionClass, SerialNumber) == "6")
@@ -674,6 +676,7 @@ namespace WELNOLIO
                 else
                 {
                     Err("Conversion is possible for SAC60 only from version 1.39");
+                    return;
                 }
 
 
@@ -1029,6 +1032,12 @@ namespace WELNOLIO
                     MsgBox("Contact Torsalor");
                     return;
                 }
+            }
+            else
+            {
+                // A device of no branch above is not converted.
+                Err("Convert failed. SAC" + fromDevice);
+                return;
             }
 
             string msg;

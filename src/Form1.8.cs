@@ -68,6 +68,7 @@ namespace WELNOLIO
                 string s = Msg.S("Parameter_log_empty");
                 MsgBox(s);
                 Err(s);
+                timer1.Enabled = true;
                 return;
             }
             // read all the parameter log
@@ -81,12 +82,12 @@ namespace WELNOLIO
             //                 copy to array a
             int j = Comm.Protocol.RequestDataLog(ref a, PBarTimer, totalLogSize);
             PBarTimer.Visible = false;
+            timer1.Enabled = true;
             // RequestDataLog returns 0 when the device has no log, -1 on a CRC mismatch, and any
             // other negative value on a read error.
             if (j == 0) { Err(Msg.S("Parameter_log_not_supported")); return; }
             if (j == -1) { Err(Msg.S("Error_reading_data") + " CRC"); return; }
             if (j < 0) { Err(Msg.S("Error_reading_data")); return; }
-            timer1.Enabled = true;
             // decode the parameter log
             if (StartAddressLog <= baseParLogAddressData) return;
             // Maps the device start address to an index in the read buffer. Index 0 corresponds to
@@ -179,7 +180,7 @@ namespace WELNOLIO
                         for (int idx = 0; idx < NumberLog.Count; idx++)
                         {
                             Index = DataPars.IndexFromNumber(NumberLog[idx]);
-                            if (Index > 0)
+                            if (Index >= 0)
                             {
                                 DataPars[Index].LogData = DataPars[Index].LogData + Msg.S("User")+":" + puser + " " + time + " " + ValueChangeLog[idx] + "\n";
                             }
@@ -208,7 +209,7 @@ namespace WELNOLIO
         private void Pars_CellMouseEnter(object sender, DataGridViewCellEventArgs e)
         {
             // Row index -1 is the header row.
-            if (e.RowIndex > 0)
+            if (e.RowIndex >= 0)
             {
                 try
                 {

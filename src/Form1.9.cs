@@ -327,9 +327,9 @@ namespace WELNOLIO
 						myKey.SetValue("FN5", recentFiles[4]);
 					} catch {
 					}
-					// The bounds are saved only in the normal state, so a maximized window keeps
-					// its last normal size for the next start.
-					if (WindowState!=FormWindowState.Maximized) {
+					// The bounds are saved only in the normal state, so a maximized or minimized
+					// window keeps its last normal size for the next start.
+					if (WindowState==FormWindowState.Normal) {
 						myKey.SetValue("Left", Left);
 						myKey.SetValue("Top", Top);
 						myKey.SetValue("Width", Width);

@@ -503,9 +503,9 @@ namespace WELNOLIO
                 else
                 {
                     uint op = Comm.eReadVariable(VAR_OPERATION_MODE);
-                    if ((op >= 210) && (op <= 213))
+                    if ((op >= 210) && (op <= 215))
                     {
-                        // Maps controller modes 210 to 213 onto combo indices 1 to 4, so 212
+                        // Maps controller modes 210 to 215 onto combo indices 1 to 6, so 212
                         // selects index 3. Any other mode value leaves the text as "?".
                         CCMode.SelectedIndex = (int)op - 210 + 1;
                     }

@@ -53,13 +53,14 @@ namespace WELNOLIO
 
             try
             {
-                FileStream fsI = File.Open(fName, FileMode.Create);
-                byte[] cSt = new byte[buff.Length];
-                // Each character is cast straight to one byte; the header and decimal digits are
-                // ASCII, so nothing is lost.
-                for (int i = 0; i < buff.Length; i++) cSt[i] = (byte)buff[i];
-                fsI.Write(cSt, 0, buff.Length);
-                fsI.Close();
+                using (FileStream fsI = File.Open(fName, FileMode.Create))
+                {
+                    byte[] cSt = new byte[buff.Length];
+                    // Each character is cast straight to one byte; the header and decimal digits
+                    // are ASCII, so nothing is lost.
+                    for (int i = 0; i < buff.Length; i++) cSt[i] = (byte)buff[i];
+                    fsI.Write(cSt, 0, buff.Length);
+                }
             }
             catch (Exception e)
             {
@@ -79,14 +80,14 @@ namespace WELNOLIO
 
             try
             {
-                FileStream fsI = File.OpenRead(fName);
-                byte[] rI = new byte[fsI.Length];
-                int k = fsI.Read(rI, 0, (int)fsI.Length);
-                // Bytes are widened one to one into characters, the reverse of the write, so the
-                // file must be single-byte text.
-                for (int i = 0; i < k; i++) fLines += ((Char)rI[i]).ToString();
-
-                fsI.Close();
+                using (FileStream fsI = File.OpenRead(fName))
+                {
+                    byte[] rI = new byte[fsI.Length];
+                    int k = fsI.Read(rI, 0, (int)fsI.Length);
+                    // Bytes are widened one to one into characters, the reverse of the write, so
+                    // the file must be single-byte text.
+                    for (int i = 0; i < k; i++) fLines += ((Char)rI[i]).ToString();
+                }
             }
             catch (Exception e)
             {

@@ -125,12 +125,12 @@ namespace WELNOLIO
       
       try
       {
-        FileStream fs = System.IO.File.OpenRead(fname);
-
-        byte[] b = new byte[fs.Length];
-        int cnt = fs.Read(b, 0, (int)fs.Length);
-        text = encdec.Decode(b,cnt);
-        fs.Close();
+        using (FileStream fs = System.IO.File.OpenRead(fname))
+        {
+          byte[] b = new byte[fs.Length];
+          int cnt = fs.Read(b, 0, (int)fs.Length);
+          text = encdec.Decode(b,cnt);
+        }
       }
       catch (Exception ex)
       {
@@ -195,12 +195,12 @@ namespace WELNOLIO
       
       try
       {
-        FileStream fs = System.IO.File.OpenRead(Parameterfile);
-
-        byte[] b = new byte[fs.Length];
-        int cnt = fs.Read(b, 0, (int)fs.Length);
-        text = encdec.Decode(b,cnt);
-        fs.Close();
+        using (FileStream fs = System.IO.File.OpenRead(Parameterfile))
+        {
+          byte[] b = new byte[fs.Length];
+          int cnt = fs.Read(b, 0, (int)fs.Length);
+          text = encdec.Decode(b,cnt);
+        }
       }
       catch (Exception ex)
       {
@@ -226,12 +226,12 @@ namespace WELNOLIO
 
       try
       {
-          FileStream fs = System.IO.File.OpenRead(Languagefile);
-
-          byte[] b = new byte[fs.Length];
-          int cnt = fs.Read(b, 0, (int)fs.Length);
-          textLang = encdec.Decode(b, cnt);
-          fs.Close();
+          using (FileStream fs = System.IO.File.OpenRead(Languagefile))
+          {
+            byte[] b = new byte[fs.Length];
+            int cnt = fs.Read(b, 0, (int)fs.Length);
+            textLang = encdec.Decode(b, cnt);
+          }
       }
       catch (Exception)
       { 
@@ -327,7 +327,7 @@ namespace WELNOLIO
 
             // For "#$" comment lines one extra character is skipped at the first token, so
             // "#$2;Text" yields "2" and "Text".
-            if (sLine[1] == '$') j++;
+            if (sLine[1] == '$' && j == 1) j++;
             s = sLine.Substring(j, ii - j);
             j = ii + 1;
             par.Add(s);
@@ -517,7 +517,7 @@ namespace WELNOLIO
               break;
             }
 
-            if (sLine[1] == '$') j++;
+            if (sLine[1] == '$' && j == 1) j++;
             s = sLine.Substring(j, ii - j);
             j = ii + 1;
             par.Add(s);
@@ -694,7 +694,7 @@ namespace WELNOLIO
               break;
             }
 
-            if (sLine[1] == '$') j++;
+            if (sLine[1] == '$' && j == 1) j++;
             s = sLine.Substring(j, ii - j);
             j = ii + 1;
             par.Add(s);
@@ -868,14 +868,15 @@ namespace WELNOLIO
 
       try
       {
-        FileStream fs = System.IO.File.Open(fname, FileMode.Create);
-        // Each character is cast to one byte, so the encoded text must only hold characters up to
-        // 255 or higher bits are lost.
-        byte[] bPara = new byte[text.Length];
-        for (int i = 0; i < text.Length; i++)
-          bPara[i] = (byte)(text[i]);
-        fs.Write(bPara, 0, text.Length);
-        fs.Close();
+        using (FileStream fs = System.IO.File.Open(fname, FileMode.Create))
+        {
+          // Each character is cast to one byte, so the encoded text must only hold characters up to
+          // 255 or higher bits are lost.
+          byte[] bPara = new byte[text.Length];
+          for (int i = 0; i < text.Length; i++)
+            bPara[i] = (byte)(text[i]);
+          fs.Write(bPara, 0, text.Length);
+        }
       }
       catch (Exception e)
       {
@@ -896,12 +897,12 @@ namespace WELNOLIO
 
       try
       {
-        FileStream fs = System.IO.File.OpenRead(fname);
-
-        byte[] b = new byte[fs.Length];
-        int cnt = fs.Read(b, 0, (int)fs.Length);
-        text = encdec.Decode(b,cnt);
-        fs.Close();
+        using (FileStream fs = System.IO.File.OpenRead(fname))
+        {
+          byte[] b = new byte[fs.Length];
+          int cnt = fs.Read(b, 0, (int)fs.Length);
+          text = encdec.Decode(b,cnt);
+        }
       }
       catch (Exception ex)
       {
@@ -956,12 +957,13 @@ namespace WELNOLIO
 
       try
       {
-        FileStream fs = System.IO.File.Open(fname, FileMode.Create);
-        byte[] bPara = new byte[str.Length];
-        for (int i = 0; i < str.Length; i++)
-          bPara[i] = (byte)(str[i]);
-        fs.Write(bPara, 0, str.Length);
-        fs.Close();
+        using (FileStream fs = System.IO.File.Open(fname, FileMode.Create))
+        {
+          byte[] bPara = new byte[str.Length];
+          for (int i = 0; i < str.Length; i++)
+            bPara[i] = (byte)(str[i]);
+          fs.Write(bPara, 0, str.Length);
+        }
       }
       catch (Exception ex)
       {
@@ -1001,12 +1003,13 @@ namespace WELNOLIO
 
       try
       {
-        FileStream fs = System.IO.File.Open(fname, FileMode.Create);
-        byte[] bPara = new byte[str.Length];
-        for (int i = 0; i < str.Length; i++)
-          bPara[i] = (byte)(str[i]);
-        fs.Write(bPara, 0, str.Length);
-        fs.Close();
+        using (FileStream fs = System.IO.File.Open(fname, FileMode.Create))
+        {
+          byte[] bPara = new byte[str.Length];
+          for (int i = 0; i < str.Length; i++)
+            bPara[i] = (byte)(str[i]);
+          fs.Write(bPara, 0, str.Length);
+        }
       }
       catch (Exception ex)
       {
@@ -1051,12 +1054,13 @@ namespace WELNOLIO
 
       try
       {
-        FileStream fs = System.IO.File.Open(fname, FileMode.Create);
-        byte[] bPara = new byte[text.Length];
-        for (int i = 0; i < text.Length; i++)
-          bPara[i] = (byte)(text[i]);
-        fs.Write(bPara, 0, text.Length);
-        fs.Close();
+        using (FileStream fs = System.IO.File.Open(fname, FileMode.Create))
+        {
+          byte[] bPara = new byte[text.Length];
+          for (int i = 0; i < text.Length; i++)
+            bPara[i] = (byte)(text[i]);
+          fs.Write(bPara, 0, text.Length);
+        }
       }
       catch (Exception ex)
       {
@@ -1224,7 +1228,7 @@ namespace WELNOLIO
               break;
             }
 
-            if (sLine[1] == '$') j++;
+            if (sLine[1] == '$' && j == 1) j++;
             s = sLine.Substring(j, ii - j);
             j = ii + 1;
             par.Add(s);
@@ -1269,12 +1273,12 @@ namespace WELNOLIO
 
       try
       {
-        FileStream fs = System.IO.File.OpenRead(fname);
-
-        byte[] b = new byte[fs.Length];
-        int cnt = fs.Read(b, 0, (int)fs.Length);
-        text = encdec.Decode(b,cnt);
-        fs.Close();
+        using (FileStream fs = System.IO.File.OpenRead(fname))
+        {
+          byte[] b = new byte[fs.Length];
+          int cnt = fs.Read(b, 0, (int)fs.Length);
+          text = encdec.Decode(b,cnt);
+        }
       }
       catch (Exception ex)
       {
@@ -1409,9 +1413,9 @@ namespace WELNOLIO
       int j = 0;
       for (int i = 0; i < this.Count; i++)
       {
-        // Counts only entries visible at this level, matching the order Bind produces when
-        // showAllParameters is false.
-        if (this[i].Level <= level)
+        // Counts only entries visible at this level, or all of them while showAllParameters is
+        // set, matching the rows Bind produces.
+        if (this[i].Level <= level || showAllParameters)
         {
           if (num == j) return i;
           j++;

@@ -52,6 +52,7 @@ namespace WELNOLIO
       if ((LogRTB != null))
       {
         int height = LogRTB.TextLength;
+        LogRTB.SelectionStart = height;
         LogRTB.SelectionLength= 0;
         // Colour is set on the empty selection at the end before appending, so only the new text
         // is coloured; it is reset afterwards so later text uses the default colour.
@@ -68,16 +69,15 @@ namespace WELNOLIO
       {
         try
         {
-          StreamWriter sw = File.AppendText(LogFileName);
-          sw.Write(message);
-          sw.Close();
+          using (StreamWriter sw = File.AppendText(LogFileName))
+            sw.Write(message);
         }
         catch
         {
             // Write failures never throw; a message box appears only at level 100 or above, and a
-            // marker is appended to the window.
+            // marker line is appended to the window, keeping its colours.
             if (Level >= 100) MessageBox.Show("Can not write to log file:" + LogFileName);
-            if (LogRTB != null) LogRTB.Text += "CANT_CREATE_LOG_FILE";
+            if (LogRTB != null) LogRTB.AppendText("CANT_CREATE_LOG_FILE\n");
         }
       }
       // The mirror log is only written at level 100 or above, while the main log is written at any
@@ -86,14 +86,13 @@ namespace WELNOLIO
       {
         try
         {
-          StreamWriter sw = File.AppendText(MirrorLogFileName);
-          sw.Write(message);
-          sw.Close();
+          using (StreamWriter sw = File.AppendText(MirrorLogFileName))
+            sw.Write(message);
         }
         catch
         {
           if (Level >= 100) MessageBox.Show("Can not write to log file:" + MirrorLogFileName);
-          if (LogRTB != null) LogRTB.Text += "CANT_CREATE_LOG_FILE";
+          if (LogRTB != null) LogRTB.AppendText("CANT_CREATE_LOG_FILE\n");
         }
       }
     }

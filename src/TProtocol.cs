@@ -966,6 +966,7 @@ namespace WELNOLIO
 					if (readlen == 398) //new Ethernet packet size
 					{
 						readlen = 398;
+						pPb.Maximum = readlen;
 					}
 					else if(ReadBuff[1]==0x45) //T4-T7 (go up to version 3.24)
 					{ 
@@ -1058,7 +1059,7 @@ namespace WELNOLIO
 			add_packet_crc(Buffer);
 			read_temp = SendStream(Buffer);
 			left = dataSize;
-			int bytesRead = 0; 
+			int bytesRead = left;	// positive until a chunk times out, so a short log is read too
 			int offset = 0;
 
 			// Reads in 512-byte chunks, pumping UI messages after each so the progress form

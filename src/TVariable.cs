@@ -99,7 +99,7 @@ namespace WELNOLIO
                }
            if (value > upper_limit)
            {
-             lower_limit = upper_limit;
+             value = upper_limit;
              if (ValueTooHighEvent != null) ValueTooHighEvent(number, value);
              }
            }
@@ -128,7 +128,7 @@ namespace WELNOLIO
                }
            if (value < lower_limit)
            {
-             upper_limit = lower_limit;
+             value = lower_limit;
              if (ValueTooLowEvent != null) ValueTooLowEvent(number, value);
              }
            }
@@ -149,9 +149,11 @@ namespace WELNOLIO
    {
        get
         {
-          // The raw value is read as signed 16-bit for every type. Example: raw 0xFF9C, offset 0,
-          // f=10 gives -10. A zero scaling factor gives infinity or NaN, not an exception.
-          double val=((Int16)value_fixedpoint - offset_fixedpoint) / scaling_factor;
+          // The raw value is read as signed 16-bit, but as unsigned for UINT and UNSIGNED_FLOAT,
+          // as the text getters do. Example: raw 0xFF9C, offset 0, f=10 gives -10, or 6543.6
+          // unsigned. A zero scaling factor gives infinity or NaN, not an exception.
+          int raw = (type == par_type.UINT || type == par_type.UNSIGNED_FLOAT) ? value_fixedpoint : (Int16)value_fixedpoint;
+          double val=(raw - offset_fixedpoint) / scaling_factor;
           return val;
           }
        }
@@ -466,8 +468,10 @@ namespace WELNOLIO
 
          int iOldValueFixedpoint = value_fixedpoint;
          // Reading Value here runs before the new raw value is stored, and it rewrites limited
-         // from the old raw value.
+         // from the old raw value, so the flag of the new value is kept around it.
+         bool newLimited = limited;
          string sOldValueStr = Value;
+         limited = newLimited;
 
          // raw = round(p*f + offset), e.g. "12.34" with f=100 and offset 0 gives 1234. Math.Round
          // rounds halves to even by default.

@@ -143,9 +143,10 @@ namespace WELNOLIO.Tests
 
         /// <summary>
         /// Answers the next modal windows in turn (a dialog, message box or file dialog) while the
-        /// program's code waits in them: each action gets its window and closes it.
+        /// program's code waits in them: each action gets its window and closes it. Disposing the
+        /// result stops answering windows that did not come.
         /// </summary>
-        public static void Answer(params Action<Form>[] acts)
+        public static IDisposable Answer(params Action<Form>[] acts)
         {
             int n = 0;
             Form last = null;
@@ -163,6 +164,7 @@ namespace WELNOLIO.Tests
                     }
             };
             t.Start();
+            return t;
         }
 
         /// <summary>Answers a file dialog with this file name (Mono's dialog).</summary>
@@ -186,6 +188,17 @@ namespace WELNOLIO.Tests
         {
             return (T)typeof(FileDialog).GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(o);
         }
+
+        /// <summary>Runs act while the controller stand-in is stopped and answers nothing.</summary>
+        public void Silent(Action act)
+        {
+            Process.Start("kill", "-STOP " + controller.Id).WaitForExit();
+            try { act(); }
+            finally { Process.Start("kill", "-CONT " + controller.Id).WaitForExit(); }
+            Thread.Sleep(300);   // its late answers come in, and the program's next exchange drops them
+        }
+
+        public bool Polling { get { return Get<System.Windows.Forms.Timer>("timer1").Enabled; } }
 
         public void Dispose()
         {

@@ -125,6 +125,11 @@ namespace WELNOLIO.Tests
             offset.PerformClick();
             Assert.Equal(Math.Round(Measured(0.05, 134.29), 2), app.Get<TData>("DataLJVars")[0].OffsetDouble, 2);
             Assert.Contains("Current offsets i1off=5.00A", app.Get<RichTextBox>("CRTB").Text);
+
+            // Calibrate while the controller does not answer: the read fails, polling goes on
+            app.Silent(() => Assert.ThrowsAny<Exception>(() => AppFixture.Raise(g, "OnCellClick", new DataGridViewCellEventArgs(6, 3))));
+            Assert.True(app.Polling);
+            app.Pump(() => Comm.Online, 20000);
         }
 
         [Fact]
@@ -159,13 +164,16 @@ namespace WELNOLIO.Tests
             Assert.Contains("Autocalibration finished", log);
             Assert.True(app.Get<ProgressBarForm>("PBarTimer").IsDisposed);
 
-            // a deviation over 20 % is refused, and the error resumes the auto calibration at state 10
-            Volts(1.5, 0.98, 0.102);
+            // a deviation over 20 % is refused, and the error resumes the auto calibration at state 10;
+            // its final check, failing on a RAM factor that differs from the EEPROM, still finishes
+            Volts(1.5, 0.98, 0.05);
+            Comm.eWriteVariable(0x60, expected[0] + 1);
             app.Get<ComboBox>("CCMode").SelectedIndex = 1;
             TenSamples();
             AppFixture.Raise(app.Get<DataGridView>("CalibVars"), "OnCellClick", new DataGridViewCellEventArgs(6, 3));
             Assert.Equal(expected[2] + " Deviation larger than 20 10", Comm.eReadVariable(0x63) + " " + Status + " " + state());
             app.Pump(() => state() == 0, 30000);
+            Comm.eWriteVariable(0x60, expected[0]);
         }
 
         [Fact]
@@ -210,6 +218,31 @@ namespace WELNOLIO.Tests
             Assert.Equal("Start", start.Text);
             app.Pump(() => !running(), 10000);
             Assert.Contains("DO2=0", LabJack);
+
+            // a failed bitmask check (step 1000.03 as mask 15 of variable 13) jumps to step 2000 itself
+            TData conf = app.Get<TData>("DataLJVars");
+            TVariable step = conf[conf.IndexFromNumber(1000.03)];
+            step.type = TVariable.par_type.BITMASK;
+            step.offset_fixedpoint = 13;
+            step.lower_limit = 15;
+            step.upper_limit = 0;
+            Comm.eWriteVariable(13, 5);
+            start.PerformClick();
+            app.Pump(() => start.Text == "Start", 20000);
+            Comm.eWriteVariable(13, 0);
+            step.type = TVariable.par_type.COMMENT;
+            step.offset_fixedpoint = 0;
+            step.lower_limit = -1;
+            step.upper_limit = 1;
+            Assert.Contains("DO2=0\nDO4=0\nDO7=0\n", LabJack);
+
+            // the LabJack refuses the power-on write: the run stops there
+            Environment.SetEnvironmentVariable("LJ_STATE", app.Dir);
+            start.PerformClick();
+            app.Pump(() => start.Text == "Start", 20000);
+            Environment.SetEnvironmentVariable("LJ_STATE", Path.Combine(app.Dir, "lj-state.txt"));
+            app.Get<TBLJ>("LJ").Error = false;
+            Assert.Equal(new object[] { "", "" }, new[] { grid[2, 0].Value, grid[5, 0].Value });
         }
     }
 

@@ -175,6 +175,7 @@ namespace WELNOLIO.Tests
             Assert.Equal("-1.0000", v.ValueDoublePrecision);
             v.Type = (int)TVariable.par_type.UNSIGNED_FLOAT;
             Assert.Equal("654.36", v.GetValueStr());
+            Assert.Equal(654.36, v.DValue, 2);
             v.Type = (int)TVariable.par_type.HEX;
             Assert.Equal("0xff9c", v.Value);
             v.Type = (int)TVariable.par_type.COMMENT;

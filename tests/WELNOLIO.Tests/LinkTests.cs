@@ -156,6 +156,30 @@ namespace WELNOLIO.Tests
         }
 
         [Fact]
+        public void SamplesThatComeSlowlyAfterAnIdlePollAreRead()
+        {
+            string port = link.Pair("slow");
+            TThreadingDevice d = link.Open(port);
+            System.IO.Ports.SerialPort far = new System.IO.Ports.SerialPort(port + "-far");
+            far.Open();
+            d.Protocol.tbTemp = new TextBox();
+            d.Protocol.pPb = new ProgressBar();
+            byte[] data = new byte[8192], packet = new byte[400];
+            for (int i = 2; i < packet.Length; i++) packet[i] = (byte)i;
+            packet[0] = 21;
+            packet[1] = 200;
+            Assert.Equal(0, d.Protocol.RequestedSamples(ref data, 1));   // nothing yet: the bar counts to 12
+            far.Write(packet, 0, 100);
+            Thread rest = new Thread(() => { Thread.Sleep(200); far.Write(packet, 100, 300); });
+            rest.Start();
+            Assert.Equal(398, d.Protocol.RequestedSamples(ref data, 1));
+            Assert.Equal(packet, new ArraySegment<byte>(data, 0, 400));
+            rest.Join();
+            far.Close();
+            d.Close();
+        }
+
+        [Fact]
         public void CorruptedReplyIsRetriedThenCrcReadError()
         {
             string port = link.Pair("corrupt");

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
 using Xunit;
@@ -132,6 +133,10 @@ namespace WELNOLIO.Tests
             Comm.WaitUntilFree();
             Assert.Equal(6u, Comm.eReadEEPROM(0x2e));
             Assert.Equal(pars.GetCRC(), Comm.eReadEEPROM(0x3e));
+
+            app.Silent(() => app.Click("WriteDataButton")); // no answer: nothing written, polling goes on
+            Assert.True(app.Polling);
+            app.Pump(() => Comm.Online, 20000);
         }
 
         // Job 2: a parameter above the user's level is shown (Options > show all) but read-only.
@@ -144,6 +149,12 @@ namespace WELNOLIO.Tests
             Options(app, o => o.ShowAllParameters.Checked = true);
             Assert.True(grid[2, Row("9.01")].ReadOnly);
             Assert.False(grid[2, Row("9.02")].ReadOnly);
+            grid.ClearSelection();
+            grid[2, Row("9.02")].Selected = true;          // Save selected: the row shown
+            string file = Path.Combine(app.Dir, "shown.p51_142");
+            AppFixture.AnswerFile(file);
+            app.Click("contextMenuStripSaveSelectedParameters");
+            Assert.StartsWith(":9.02;", TestFiles.ReadDecoded(file).Split('\n')[3]);
         }
     }
 
@@ -195,6 +206,10 @@ namespace WELNOLIO.Tests
             Load(dir + "a.p51_142");
             Assert.Equal("50.00", Value("1.01"));
             Assert.Equal("7", Value("1.08"));
+            TestFiles.WriteEncoded(dir + "bad.p51_142", "[type]:=2\n[devver]:=5100\n[ver]:=x");
+            Load(dir + "bad.p51_142");                     // its version does not read: the values keep their limits
+            app.Edit(app.Get<DataGridView>("Pars"), 2, 3, "900");
+            Assert.Equal("500", Value("1.04"));
             Load(dir + "b.p51_142");
             Assert.Equal("3", Value("1.08"));
             Assert.Equal(dir + "a.p51_142", app.Get<ToolStripMenuItem>("fn4").Text); // the newest last
@@ -261,6 +276,14 @@ namespace WELNOLIO.Tests
             Assert.Equal(142, Pars.version);
             Assert.Equal("7", Value("1.08"));
             Assert.Equal(-1, Pars.IndexFromNumber(1.11));
+
+            MainParametersTests.Options(app, o => o.T2.Text = "140");   // a 1.40 set: this device has no conversion from it
+            bool converted = false;
+            using (AppFixture.Answer(f => { converted = true; f.Close(); }))
+                app.Click("ConvertParametersStripMenuItem8");
+            Assert.False(converted);
+            Assert.Equal("Convert failed. SAC51", app.Get<ToolStripStatusLabel>("StatusText").Text);
+            MainParametersTests.Options(app, o => o.T2.Text = "142");
         }
 
         // Job 5 (level 1000): row buttons, Save / Load configuration, Options > configuration fields, Decode / Encode file.
@@ -295,6 +318,16 @@ namespace WELNOLIO.Tests
             Assert.Equal(S("Configuration_loaded") + ":" + dir + "cfg.cm51_142", app.Get<ToolStripStatusLabel>("StatusText").Text);
             Assert.Equal(8, main.Count);
             Assert.Equal("Ubat", main[0].Name); // from cfg.cm51_142_Default
+            grid.ClearSelection();
+            grid.Rows[1].Selected = grid.Rows[3].Selected = true;
+            app.Click("DataDelete");                                       // two rows: their own entries
+            Assert.Equal("1.02 1.06 1.13 2.00 2.01 2.10", string.Join(" ", main.Select(v => v.Number)));
+            TestFiles.WriteEncoded(dir + "hid.cm51_142", "[type]:=0\n[devver]:=5100\n[ver]:=142\n#1.01;0x01;0;150;V;5;10;0;2000\n#1.02;0x02;0;150;V;5;10;0;0");
+            AppFixture.AnswerFile(dir + "hid.cm51_142");
+            app.Click("LoadConfigButton");                                 // 1.01 is above the user's level: not shown
+            grid.CurrentCell = grid[0, 0];
+            app.Click("DataUp");
+            Assert.Equal("1.02 1.01", main[0].Number + " " + main[1].Number);
 
             string fields = "";
             MainParametersTests.Options(app, o => { fields = o.T1.Text + " " + o.T2.Text + " " + o.T3.Text; o.T2.Text = "143"; });

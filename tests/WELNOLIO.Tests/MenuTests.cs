@@ -90,6 +90,14 @@ namespace WELNOLIO.Tests
             Assert.NotEmpty(open);
             Assert.DoesNotContain(true, open);
             app.Pump(() => Status == Form1.Msg.S("M_ONLINE") && ui.Comm.eReadVariable(511) == 142);
+
+            // a programmer that does not start: its message, and the program comes back on line
+            Options(o => o.PgmCmdLine.Text = script + ".none");
+            string said = null;
+            AppFixture.Answer(f => { said = f.Controls["MsgText"].Text; f.Close(); });
+            app.Click("programmToolStripMenuItem");
+            Assert.EndsWith(script + ".none", said);
+            app.Pump(() => Status == Form1.Msg.S("M_ONLINE") && ui.Comm.eReadVariable(511) == 142);
         }
 
         [Fact]

@@ -99,19 +99,28 @@ namespace WELNOLIO.Tests
             app.Edit(main, 1, 2, "70000");                // starts: low and high word
             Assert.Equal(new uint[] { 0x1170, 1 }, new[] { Comm.eReadEEPROM(0x110), Comm.eReadEEPROM(0x112) });
             Assert.Equal("70000", main[1, 2].Value);
+            app.Edit(main, 1, 2, "-5");                   // not a count: refused
+            Assert.Equal(new uint[] { 0x1170, 1 }, new[] { Comm.eReadEEPROM(0x110), Comm.eReadEEPROM(0x112) });
+            Assert.Equal("70000", main[1, 2].Value);
         }
 
         [Fact]
         public void ParameterLogIsReadAndDecoded()
         {
             Show("Parameters", "DataPars");
+            Comm.eWriteEEPROM(558, 0x2001);              // a newer record: 1.01 (address 0x20) = 0x01e0,
+            Comm.eWriteEEPROM(560, 0xe003);              // its length 3, the tag at 562
+            Comm.eWriteEEPROM(562, 0xff00);
+            Comm.eWriteEEPROM(528, 562);
             app.Click("readParLog");
+            Comm.eWriteEEPROM(528, 558);
             Assert.Equal(app.Get<TabPage>("parLogPage"), app.Get<TabControl>("TC").SelectedTab);
             string text = app.Get<RichTextBox>("parLogRTB").Text;
             string user = Form1.Msg.S("User") + ":???? ";     // user 1 is not in the table
-            Assert.Equal(user + "24:45:28\nPar:1.06=4,000.00\nPar:1.09=100.00\n\n" + user + "23:18:06\nPar:1.04=300.00\n\n", text);
+            Assert.Equal(user + "24:45:28\nPar:1.01=48.00\nPar:1.06=4,000.00\nPar:1.09=100.00\n\n" + user + "23:18:06\nPar:1.04=300.00\n\n", text);
             DataGridView grid = app.Get<DataGridView>("Pars");
-            AppFixture.Raise(grid, "OnCellMouseEnter", new DataGridViewCellEventArgs(2, 5));
+            foreach (int row in new[] { 0, 5 }) AppFixture.Raise(grid, "OnCellMouseEnter", new DataGridViewCellEventArgs(2, row));
+            Assert.Equal(user + "24:45:28 48.00\n", grid[2, 0].ToolTipText);      // 1.01
             Assert.Equal(user + "24:45:28 4,000.00\n", grid[2, 5].ToolTipText);   // 1.06
         }
 
@@ -157,6 +166,7 @@ namespace WELNOLIO.Tests
             AppFixture.Answer(VariablesDiagnosticsTests.Close);
             app.Click("readParLog");
             Assert.Equal(Form1.Msg.S("Parameter_log_empty"), app.Get<ToolStripStatusLabel>("StatusText").Text);
+            Assert.True(app.Polling);
         }
 
         [Fact]
@@ -173,6 +183,14 @@ namespace WELNOLIO.Tests
             AppFixture.Answer(f => f.DialogResult = DialogResult.No);
             app.Click("clearEntireEEPROMToolStripMenuItem");
             Assert.Equal(1234u, comm.eReadEEPROM(510));
+            foreach (string job in new[] { "clearEntireEEPROMToolStripMenuItem", "writeBlockToolStripMenuItem" })
+            {
+                AppFixture.Answer(job == "writeBlockToolStripMenuItem" ? AppFixture.FileName(block) : VariablesDiagnosticsTests.Yes);
+                app.Silent(() => app.Click(job));            // no answer: nothing cleared or written, polling goes on
+                Assert.True(app.Polling);
+                app.Pump(() => comm.Online && app.Get<ToolStripMenuItem>(job).Enabled, 20000);
+            }
+            Assert.Equal(new uint[] { 480, 1234 }, new[] { comm.eReadEEPROM(0x20), comm.eReadEEPROM(510) });
             AppFixture.Answer(VariablesDiagnosticsTests.Yes);
             app.Click("clearEntireEEPROMToolStripMenuItem");
             Assert.Equal(new uint[] { 0, 0 }, new[] { comm.eReadEEPROM(0x20), comm.eReadEEPROM(510) });
