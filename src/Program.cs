@@ -6,6 +6,8 @@ namespace WELNOLIO
 {
     static class Program
     {
+        static Form1 form;
+
         /// <summary>
         /// Main entry point for the application.
         /// </summary>
@@ -20,7 +22,7 @@ namespace WELNOLIO
                 // under the .NET Framework. Mono raises ThreadException for some (a mouse click) and
                 // throws the others (keys, timers) out of Application.Run, which then runs again.
                 Application.ThreadException += new ThreadExceptionEventHandler(ShowException);
-                Form1 form = new Form1();
+                form = new Form1();
                 while (!form.IsDisposed)
                 {
                     try
@@ -42,7 +44,10 @@ namespace WELNOLIO
 
         static void ShowException(object sender, ThreadExceptionEventArgs e)
         {
-            MessageBox.Show("Exception " + e.Exception.Message, "WELNOLIO Error");
+            // Once the form has closed (Options closes it for a new language) a message box has no
+            // window to stand on and keeps Application.Run from returning: the program just ends.
+            if (!form.IsDisposed)
+                MessageBox.Show("Exception " + e.Exception.Message, "WELNOLIO Error");
         }
     }
 }

@@ -149,10 +149,81 @@ namespace WELNOLIO.Tests
             };
             end.Tick += (s, e) => { end.Stop(); goesOn = app.Get<TThreadingDevice>("Comm").Online; app.Form.Close(); };
             start.Start();
-            try { typeof(Form1).Assembly.GetType("WELNOLIO.Program").GetMethod("Main", BindingFlags.Static | BindingFlags.NonPublic).Invoke(null, null); }
-            finally { start.Dispose(); end.Dispose(); }
+            Main(start, end);
             Assert.Equal("WELNOLIO Error", said);
             Assert.True(goesOn);
+        }
+
+        [Fact]
+        public void ALanguageChangeEndsTheProgramAndTheNextStartTakesIt()
+        {
+            app.Form.Close();
+            bool hangs = false, toolsClicked = false;
+            Timer start = new Timer { Interval = 100 }, end = new Timer { Interval = 8000 };
+            start.Tick += (s, e) =>
+            {
+                foreach (Form f in Application.OpenForms)
+                    if (f is Form1 && f.Visible)
+                    {
+                        app.Form = (Form1)f;
+                        if (!app.Get<TData>("DataMVars").DataLoaded || app.Get<ToolStripStatusLabel>("TS2").Text != Form1.Msg.S("M_ONLINE")) return;
+                        // Tools, then Options, clicked with the mouse as the user does: an exception
+                        // that leaves a click's handler comes to Program's ThreadException handler
+                        ToolStripMenuItem options = app.Get<ToolStripMenuItem>("optionsToolStripMenuItem");
+                        if (options.Owner.Visible)
+                        {
+                            start.Stop();
+                            AppFixture.Answer(o => { ((Options)o).LanguageComboBox.SelectedItem = "de-DE"; o.DialogResult = DialogResult.OK; }, box => box.Close());
+                            MouseClick(options);
+                        }
+                        else if (!toolsClicked)
+                        {
+                            toolsClicked = true;
+                            MouseClick(options.OwnerItem);
+                        }
+                        return;
+                    }
+            };
+            end.Tick += (s, e) => { end.Stop(); hangs = true; AppFixture.Answer(box => box.Close()); throw new TimeoutException(); };
+            SetLanguage("Default");
+            start.Start();
+            end.Start();
+            try
+            {
+                Main(start, end);
+                Assert.False(hangs, "Main did not return after the Must Restart box");
+                using (RegistryKey key = Registry.CurrentUser.CreateSubKey("Software\\WELNOLIO\\INISettings"))
+                    Assert.Equal("de-DE", key.GetValue("Language"));
+            }
+            finally
+            {
+                SetLanguage("Default");
+            }
+        }
+
+        static void SetLanguage(string language)
+        {
+            Form1.Msg.Init(language);
+            using (RegistryKey key = Registry.CurrentUser.CreateSubKey("Software\\WELNOLIO\\INISettings"))
+                key.SetValue("Language", language);
+        }
+
+        static void MouseClick(ToolStripItem item)
+        {
+            System.Drawing.Point at = item.Owner.PointToScreen(new System.Drawing.Point(item.Bounds.X + item.Width / 2, item.Bounds.Y + item.Height / 2));
+            Process.Start("xdotool", "mousemove " + at.X + " " + at.Y + " click 1").WaitForExit();
+        }
+
+        /// <summary>Runs Program.Main, then takes its exception handler off again.</summary>
+        static void Main(params Timer[] timers)
+        {
+            Type program = typeof(Form1).Assembly.GetType("WELNOLIO.Program");
+            try { program.GetMethod("Main", BindingFlags.Static | BindingFlags.NonPublic).Invoke(null, null); }
+            finally
+            {
+                foreach (Timer t in timers) t.Dispose();
+                Application.ThreadException -= (System.Threading.ThreadExceptionEventHandler)Delegate.CreateDelegate(typeof(System.Threading.ThreadExceptionEventHandler), program.GetMethod("ShowException", BindingFlags.Static | BindingFlags.NonPublic));
+            }
         }
     }
 }
